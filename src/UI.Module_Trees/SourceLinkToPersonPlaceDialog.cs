@@ -10,9 +10,9 @@ using FTM.Shared;
 using FTM.Shared.Controls;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.ObjectBuilder;
-using MyFamily.Shared;
-using MyFamily.Shared.Data;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Data;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.UI.SourceModule
 {

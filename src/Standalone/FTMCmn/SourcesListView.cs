@@ -13,9 +13,9 @@ using FTM.UI.Common;
 using FTM.Shared.Controls;
 using FTM.Shared;
 
-using MyFamily.Shared;
-using MyFamily.Shared.Interfaces;
-using MyFamily.Shared.Data;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Interfaces;
+using TaldaTor.Shared.Data;
 
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.SmartParts;

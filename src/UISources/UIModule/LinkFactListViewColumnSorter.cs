@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using FTM.Shared;
-using MyFamily.Shared;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Interfaces;
 
 
 namespace FTM.UI.SourceModule

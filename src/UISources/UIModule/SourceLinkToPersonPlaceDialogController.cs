@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using FTM.UI.Controls;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 using FTM.Shared;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.SmartClient.Library;

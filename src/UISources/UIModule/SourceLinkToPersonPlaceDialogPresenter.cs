@@ -10,8 +10,8 @@ using FTM.Data;
 using FTM.Data.Sort;
 using FTM.Data.Commands.Sources;
 using FTM.Data.Commands.CommandCreators;
-using MyFamily.Shared;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Interfaces;
 
 
 namespace FTM.UI.SourceModule

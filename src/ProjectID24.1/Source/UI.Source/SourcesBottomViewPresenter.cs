@@ -1,7 +1,7 @@
 using System;
 using Microsoft.Practices.ObjectBuilder;
 using FTM;
-using MyFamily.Shared;
+using TaldaTor.Shared;
 using System.Windows.Forms;
 using FTM.Shared;
 using Microsoft.Practices.SmartClient;
@@ -11,8 +11,8 @@ using FTM.UI.SourceModule;
 using FTM.UI.Common;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.CompositeUI.Commands;
-using MyFamily.Shared.Interfaces;
-using MyFamily;
+using TaldaTor.Shared.Interfaces;
+using TaldaTor;
 
 namespace FTM.UI.SourceModule
 {

@@ -4,12 +4,12 @@ using Microsoft.Practices.CompositeUI.Commands;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.SmartClient;
 
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 using FTM.Shared;
 using FTM.UI.Common;
 using FTM.UI.OverLaySplash;
 using FTM.Data;
-using MyFamily.Shared.Data;
+using TaldaTor.Shared.Data;
 
 namespace FTM.UI.SourceModule
 {

@@ -20,10 +20,10 @@ namespace FTM.UI.SourceModule
     using Microsoft.Practices.CompositeUI.Commands;
     using Microsoft.Practices.CompositeUI.EventBroker;
     using Microsoft.Practices.SmartClient.Library;
-    using MyFamily.Shared;
-    using MyFamily.Shared.Data;
-    using MyFamily.Shared.Enumerations;
-    using MyFamily.Shared.Interfaces;
+    using TaldaTor.Shared;
+    using TaldaTor.Shared.Data;
+    using TaldaTor.Shared.Enumerations;
+    using TaldaTor.Shared.Interfaces;
 
     public class SourcesListViewPresenter : Presenter<ISourcesListView>
     {
