@@ -4,13 +4,11 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using FTM.Data;
 using FTM.Data.Sort;
 using FTM.Shared;
 using FTM.Shared.Controls;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.ObjectBuilder;
-using TaldaTor.Shared;
 using TaldaTor.Shared.Data;
 using TaldaTor.Shared.Interfaces;
 

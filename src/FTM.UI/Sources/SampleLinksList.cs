@@ -1,20 +1,10 @@
-using FTM.Data.SourceModel;
 using FTM.Shared;
 using FTM.Shared.Controls;
-using FTM.Shared.Controls.Browser;
-using FTM.Shared.Utils;
-using FTM.UI.Citations;
-using FTM.UI.Common;
-using FTM.UI.Common.AlmostAnyText;
-using FTM.UI.Common.Interfaces;
-using FTM.UI.Common.ProgramSettingsInfoChanged;
-using FTM.UI.Evidence;
+using static FTM.Shared.Utils;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.ObjectBuilder;
-using TaldaTor.Shared;
 using TaldaTor.Shared.Data;
-using TaldaTor.Shared.Events;
 using TaldaTor.Shared.Interfaces;
 using System;
 using System.ComponentModel;
@@ -187,7 +177,6 @@ namespace FTM.UI.SourceModule
         private void UpdateLinksList ()
         {
             lstLinks.BeginUpdate();
-            lstLinks.Items.Clear();
             lstLinks.VirtualListSize = 0;
 
             if (_presenter.EvidenceList == null ||

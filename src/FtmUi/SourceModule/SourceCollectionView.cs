@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.ObjectBuilder;
 
-using TaldaTor.Shared;
 using TaldaTor.Shared.Interfaces;
 
 using FTM.Shared;

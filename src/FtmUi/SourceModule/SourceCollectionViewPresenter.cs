@@ -1,7 +1,5 @@
-using Microsoft.Practices.ObjectBuilder;
 using Microsoft.Practices.SmartClient.Library;
 
-using TaldaTor.Shared;
 using TaldaTor.Shared.Interfaces;
 
 using FTM.Shared;

@@ -9,15 +9,12 @@ using System.Windows.Forms;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.ObjectBuilder;
 
-using TaldaTor.Shared;
 using TaldaTor.Shared.Data;
 using TaldaTor.Shared.Interfaces;
 
 using FTM.Shared;
 using FTM.Shared.Controls;
-using FTM.Data;
 using FTM.Data.Sort;
-using FTM.Sources.Views;
 using FTM.UI.Common;
 
 namespace FTM.UI.SourceModule

@@ -13,11 +13,9 @@ using FTM.UI.Common;
 using FTM.Shared.Controls;
 using FTM.Shared;
 
-using TaldaTor.Shared;
 using TaldaTor.Shared.Interfaces;
 using TaldaTor.Shared.Data;
 
-using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.ObjectBuilder;
 
@@ -237,7 +235,6 @@ public partial class SourcesListView : UserControl, ISourcesListView
         // adding progress bar when sorting list 
         cbxSort.Enabled = false;
         lstSource.VirtualListSize = 0;
-        lstSource.Items.Clear();
         lstSource.SelectedIndices.Clear();
         _presenter.CachedPersonItems.Clear();
         _presenter.MasterSourceCitationCounts.Clear();

@@ -2,8 +2,6 @@ using Microsoft.Practices.ObjectBuilder;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.SmartClient.Library;
 using FTM.Shared;
-using FTM.UIElements.UI;
-using FTM.UIElements.Commands;
 
 
 namespace FTM.UI.SourceModule

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using FTM.UI.Controls;
 using TaldaTor.Shared.Interfaces;
-using FTM.Shared;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.SmartClient.Library;
 

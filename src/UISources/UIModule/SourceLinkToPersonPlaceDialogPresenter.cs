@@ -10,7 +10,6 @@ using FTM.Data;
 using FTM.Data.Sort;
 using FTM.Data.Commands.Sources;
 using FTM.Data.Commands.CommandCreators;
-using TaldaTor.Shared;
 using TaldaTor.Shared.Interfaces;
 
 
@@ -31,7 +30,7 @@ namespace FTM.UI.SourceModule
         /// <summary>
         /// Fired on link sources to facts
         /// </summary>
-        [EventPublication("SourceLinkAdded")]
+        [EventPublication("SourceLinkAdded", PublicationScope.Global)]
         public event EventHandler<EventArgs<IList<System.Tuple<ICitationContainer, ICitation>>>> SourceLinkAdded;
 
         /// <summary>

@@ -5,24 +5,15 @@ using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.Commands;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.SmartClient.Library;
-using Microsoft.Practices.SmartClient.Library.Commands;
-using Microsoft.Practices.SmartClient.Library.Context;
 
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.Commands.Sources;
 using FTM.UI.Common.Services;
 using FTM.UI.Common.CustomMessageBoxes;
 using FTM.Shared;
-using FTM.Shared.Commands;
-using FTM.Shared.Data;
-using FTM.Shared.Services;
-using FTM.Shared.Helpers;
-using FTM.Shared.SmartClient.Library.Types;
-using FTM.Shared.Utils.CustomContext;
 using FTM.UI.Common;
 using TaldaTor.Shared.Data;
 using TaldaTor.Shared.Interfaces;
-using FTM.Shared.Utils;
 
 namespace FTM.UI.SourceModule
 {

@@ -1,5 +1,4 @@
 using System;
-using FTM.Data;
 using FTM.Shared;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.EventBroker;

@@ -1,5 +1,4 @@
 using System;
-using Microsoft.Practices.ObjectBuilder;
 using FTM;
 using TaldaTor.Shared;
 using System.Windows.Forms;
@@ -10,9 +9,7 @@ using Microsoft.Practices.CompositeUI;
 using FTM.UI.SourceModule;
 using FTM.UI.Common;
 using Microsoft.Practices.CompositeUI.EventBroker;
-using Microsoft.Practices.CompositeUI.Commands;
 using TaldaTor.Shared.Interfaces;
-using TaldaTor;
 
 namespace FTM.UI.SourceModule
 {

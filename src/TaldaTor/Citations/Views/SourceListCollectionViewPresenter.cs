@@ -9,14 +9,12 @@ using System.Windows.Forms;
 using FTM.Data;
 using FTM.Data.Sort;
 using FTM.Shared;
-using FTM.Shared.Controls;
 
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.Commands;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.SmartClient.Library;
 
-using TaldaTor.Shared;
 using TaldaTor.Shared.Data;
 using TaldaTor.Shared.Interfaces;
 
@@ -175,12 +173,41 @@ namespace FTM.UI.SourceModule
         {
             if (e.Data == null)
                 return;
-            View.Wait(true);
 
             bool isIncludeSourceTitle = e.Data.Item2;
             SourceListFilterType srcLstActiveFilter = e.Data.Item3;
             ICitationContainer crit = e.Data.Item1;
             var citationManager = crit == null ? _dataManager.Citations : crit.Citations;
+            LoadCitations(() =>
+            {
+                if (citationManager as GeneralCitationManager != null)
+                {
+                    return ((citationManager as GeneralCitationManager)
+                        .GetUnlinkedCitations(ConvertSourceListFilterType(srcLstActiveFilter)));
+                }
+                else
+                {
+                    return citationManager.GetAssociatedCitations();
+                }
+            }, (ISortedCitation)citationManager, isIncludeSourceTitle);
+        }
+
+        /// <summary>
+        /// Lists the citations that the history list's filter accepts; none for no filter.
+        /// </summary>
+        [EventSubscription("SourceFilterSelected", ThreadOption.UserInterface)]
+        public void OnSourceFilterPredicateSelected(object sender, EventArgs<Tuple<Predicate<ICitation>, bool>> e)
+        {
+            Predicate<ICitation> filter = e.Data.Item1;
+            LoadCitations(() => filter == null ? new List<ICitation>() : _dataManager.Citations.FindAll(filter), (ISortedCitation)_dataManager.Citations, e.Data.Item2);
+        }
+
+        /// <summary>
+        /// Builds, in the background, the sorted list of the given citations and shows it.
+        /// </summary>
+        private void LoadCitations(Func<IEnumerable<ICitation>> getCitations, ISortedCitation citationManager, bool isIncludeSourceTitle)
+        {
+            View.Wait(true);
             var sourceList = new List<ICitation>();
 
             if (_sourceFilterChangedCancel != null)
@@ -198,21 +225,10 @@ namespace FTM.UI.SourceModule
                 WeakEventManagerHelper.DisableCleanup(true);
                 try
                 {
-                    if (citationManager as GeneralCitationManager != null)
-                    {
-                        sourceList = ((citationManager as GeneralCitationManager)
-                            .GetUnlinkedCitations(ConvertSourceListFilterType(srcLstActiveFilter)))
-                            .Where(c => c != null)
-                            .GroupBy(c => c.ID)
-                            .Select(c => c.First()).ToList();
-                    }
-                    else
-                    {
-                        sourceList = citationManager.GetAssociatedCitations()
-                            .Where(c => c != null)
-                            .GroupBy(c => c.ID)
-                            .Select(c => c.First()).ToList();
-                    }
+                    sourceList = getCitations()
+                        .Where(c => c != null)
+                        .GroupBy(c => c.ID)
+                        .Select(c => c.First()).ToList();
 
                     if (token.IsCancellationRequested)
                         return;

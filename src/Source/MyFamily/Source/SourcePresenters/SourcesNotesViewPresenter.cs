@@ -1,14 +1,9 @@
 using System;
 
-using Microsoft.Practices.CompositeUI.Commands;
 using Microsoft.Practices.CompositeUI.EventBroker;
-using Microsoft.Practices.SmartClient;
 
 using TaldaTor.Shared.Interfaces;
-using FTM.Shared;
 using FTM.UI.Common;
-using FTM.UI.OverLaySplash;
-using FTM.Data;
 using TaldaTor.Shared.Data;
 
 namespace FTM.UI.SourceModule

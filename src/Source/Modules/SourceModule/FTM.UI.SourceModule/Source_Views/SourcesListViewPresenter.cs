@@ -11,18 +11,13 @@ namespace FTM.UI.SourceModule
     using FTM.Data;
     using FTM.Data.Sort;
     using FTM.Shared;
-    using FTM.Shared.Controls;
     using FTM.UI.Common;
-    using FTM.UI.Common.Properties;
-    using FTM.UI.Sources;
 
     using Microsoft.Practices.CompositeUI;
     using Microsoft.Practices.CompositeUI.Commands;
     using Microsoft.Practices.CompositeUI.EventBroker;
     using Microsoft.Practices.SmartClient.Library;
-    using TaldaTor.Shared;
     using TaldaTor.Shared.Data;
-    using TaldaTor.Shared.Enumerations;
     using TaldaTor.Shared.Interfaces;
 
     public class SourcesListViewPresenter : Presenter<ISourcesListView>
@@ -85,7 +80,7 @@ namespace FTM.UI.SourceModule
             var selectSourceAll = (bool?)base.WorkItem.Parent.State["SelectToViewAllCitation"];
             if (selectSourceAll != null && selectSourceAll.Value == true)
             {
-                base.WorkItem.State["SelectToViewAllCitation"] = false;
+                base.WorkItem.Parent.State["SelectToViewAllCitation"] = false;
                 base.View.SetSourceListFilterType(SourceListFilterType.All, true);
             }
             else if (bDirty)

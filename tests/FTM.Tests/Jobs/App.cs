@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using FTM.Data;
+using Microsoft.Practices.CompositeUI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace FTM.Tests.Jobs
+{
+    /// <summary>
+    /// The program as its start runs it (<see cref="MainForm"/> on an opened tree), on a copy of the
+    /// sample tree, driven as a user drives it: menus, buttons, keys, and answers to its dialogs.
+    /// </summary>
+    public sealed class App : IDisposable
+    {
+        private readonly Queue<Action<Form>> _answers = new Queue<Action<Form>>();
+        private readonly System.Windows.Forms.Timer _answerTimer = new System.Windows.Forms.Timer { Interval = 50 };
+        private readonly SynchronizationContext _previousContext;
+
+        /// <summary>Starts the program on a copy of the sample tree, changed by <paramref name="edit"/> if given.</summary>
+        public App(Func<string, string> edit = null)
+        {
+            // As under Application.Run: continuations "on the current synchronization context" run on this (UI) thread.
+            _previousContext = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ftm-app-" + Guid.NewGuid().ToString("N") + ".xml");
+            string xml = File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Sample.ftm.xml"));
+            File.WriteAllText(Path, edit == null ? xml : edit(xml));
+            Data = FtmDatabase.Open(Path);
+            Form = new MainForm(Data);
+            Form.Show();
+            _answerTimer.Tick += AnswerTick;
+            _answerTimer.Start();
+            Pump();
+        }
+
+        /// <summary>Starts the program on the UI thread, runs the test in it, and closes it.</summary>
+        public static void Run(Action<App> test, Func<string, string> edit = null) => Ui.Run(() =>
+        {
+            using (var app = new App(edit))
+            {
+                test(app);
+            }
+        });
+
+        public string Path { get; }
+
+        public FtmDatabase Data { get; }
+
+        public MainForm Form { get; }
+
+        public WorkItem Root => Form.RootWorkItem;
+
+        /// <summary>Opens the Sources workspace from the toolbar and waits for its lists.</summary>
+        public void OpenSources()
+        {
+            Form.Controls.OfType<ToolStrip>().First(s => !(s is MenuStrip)).Items.Cast<ToolStripItem>().First(i => i.Text == "Sources").PerformClick();
+            Pump(800);
+        }
+
+        /// <summary>Clicks a menu item of the main menu found by its Name or text.</summary>
+        public void ClickMenu(string nameOrText)
+        {
+            ToolStripMenuItem item = MenuItems(Form.MainMenuStrip.Items).First(i => i.Name == nameOrText || i.Text.Replace("&", "") == nameOrText);
+            Assert.True(item.Enabled && item.Visible, nameOrText + " is not available");
+            item.PerformClick();
+            Pump();
+        }
+
+        /// <summary>The first control of that type and Name in the main window.</summary>
+        public T Find<T>(string name) where T : Control => All(Form).OfType<T>().First(c => c.Name == name);
+
+        /// <summary>Answers the next modal window (a dialog or message box) with <paramref name="answer"/>.</summary>
+        public void Answer(Action<Form> answer) => _answers.Enqueue(answer);
+
+        /// <summary>Answers the next modal window by clicking the button with that text.</summary>
+        public void AnswerWith(string buttonText) => Answer(f => Click(f, buttonText));
+
+        /// <summary>Clicks the button with that text (without '&amp;') in a window.</summary>
+        public static void Click(Control window, string buttonText) =>
+            All(window).OfType<Button>().First(b => b.Text.Replace("&", "") == buttonText).PerformClick();
+
+        /// <summary>Runs the message loop for a while (background work reports through it).</summary>
+        public void Pump(int milliseconds = 300)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>Runs the message loop until the condition holds; fails after a few seconds.</summary>
+        public void WaitFor(Func<bool> condition, string what)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!condition() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Assert.True(condition(), "Timed out waiting for " + what);
+        }
+
+        /// <summary>The tree file as saved.</summary>
+        public FtmDatabase Reload() => FtmDatabase.Open(Path);
+
+        public static IEnumerable<Control> All(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+        private static IEnumerable<ToolStripMenuItem> MenuItems(ToolStripItemCollection items) =>
+            items.OfType<ToolStripMenuItem>().SelectMany(i => new[] { i }.Concat(MenuItems(i.DropDownItems)));
+
+        private void AnswerTick(object sender, EventArgs e)
+        {
+            Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != Form && f.Visible && f.Modal);
+            if (modal != null && _answers.Count > 0)
+            {
+                _answers.Dequeue()(modal);
+            }
+        }
+
+        public void Dispose()
+        {
+            _answerTimer.Dispose();
+            Form.Close();
+            Form.Dispose();
+            FtmDatabase.Current?.Close();
+            File.Delete(Path);
+            SynchronizationContext.SetSynchronizationContext(_previousContext);
+        }
+    }
+}
