@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using FTM.Data;
+using FTM.Shared.Controls;
 using Microsoft.Practices.CompositeUI;
 using Xunit;
 
@@ -63,17 +65,61 @@ namespace FTM.Tests.Jobs
             Pump(800);
         }
 
+        /// <summary>The groups list (left pane).</summary>
+        public ColorCodingListView Groups => Find<ColorCodingListView>("lstSource");
+
+        /// <summary>The citations list (center pane).</summary>
+        public SourceListView Citations => Find<SourceListView>("lstSources");
+
+        /// <summary>The ids of the citations listed, in list order.</summary>
+        public int[] CitationIds => Enumerable.Range(0, Citations.VirtualListSize).Select(i => (int)Citations.GetCitationBySortedIndex(i).ID).ToArray();
+
+        /// <summary>Picks a group kind in the sort combo and waits for its rows.</summary>
+        public void SortGroups(string kind, int rows)
+        {
+            ComboBox sort = Find<ComboBox>("cbxSort");
+            sort.SelectedIndex = sort.Items.IndexOf(kind);
+            WaitFor(() => Groups.VirtualListSize == rows && sort.Enabled, rows + " rows of " + kind);
+        }
+
+        /// <summary>Selects a row of the groups list and waits for its citations.</summary>
+        public void SelectGroup(int index, params int[] citationIds)
+        {
+            Groups.SelectedIndices.Clear();
+            Groups.Items[index].Selected = true;
+            Groups.Items[index].Focused = true;
+            WaitFor(() => CitationIds.OrderBy(i => i).SequenceEqual(citationIds), "the citations " + string.Join(", ", citationIds));
+        }
+
         /// <summary>Clicks a menu item of the main menu found by its Name or text.</summary>
         public void ClickMenu(string nameOrText)
         {
-            ToolStripMenuItem item = MenuItems(Form.MainMenuStrip.Items).First(i => i.Name == nameOrText || i.Text.Replace("&", "") == nameOrText);
+            ToolStripMenuItem item = MenuItem(nameOrText);
             Assert.True(item.Enabled && item.Visible, nameOrText + " is not available");
             item.PerformClick();
             Pump();
         }
 
-        /// <summary>The first control of that type and Name in the main window.</summary>
-        public T Find<T>(string name) where T : Control => All(Form).OfType<T>().First(c => c.Name == name);
+        /// <summary>A menu item of the main menu found by its Name or text.</summary>
+        public ToolStripMenuItem MenuItem(string nameOrText) =>
+            MenuItems(Form.MainMenuStrip.Items).First(i => i.Name == nameOrText || i.Text.Replace("&", "") == nameOrText);
+
+        /// <summary>The first control of that type and Name in the main window, or in the view of that Name.</summary>
+        public T Find<T>(string name, string view = null) where T : Control =>
+            All(view == null ? Form : Find<Control>(view)).OfType<T>().First(c => c.Name == name);
+
+        /// <summary>Types into a text box as the keyboard does: a key down, then the character.</summary>
+        public void Type(Control control, string text)
+        {
+            control.Focus();
+            MethodInfo keyDown = typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (char c in text)
+            {
+                keyDown.Invoke(control, new object[] { new KeyEventArgs((Keys)char.ToUpperInvariant(c)) });
+                control.Text += c;
+            }
+            Pump(700);
+        }
 
         /// <summary>Answers the next modal window (a dialog or message box) with <paramref name="answer"/>.</summary>
         public void Answer(Action<Form> answer) => _answers.Enqueue(answer);

@@ -26,5 +26,27 @@ namespace FTM.Tests.Jobs
             Assert.Equal(1, app.Find<TabButtonWithCount>("tabNotes").Count);
             Assert.True(app.Form.MainMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "&Sources").Visible);
         });
+
+        [Fact]
+        public void TheSourcesMenuFollowsTheSelection() => App.Run(app =>
+        {
+            app.OpenSources();
+            string[] changes = { "menuEditCitation", "menuDeleteCitation", "menuCopyCitation", "menuLinkCitation", "menuReplaceCitation" };
+            Assert.All(changes.Concat(new[] { "menuAddCitation", "menuAddSource" }), name => Assert.True(app.MenuItem(name).Enabled, name));
+
+            app.SortGroups("Linked people", 6);
+            app.SelectGroup(0);
+            Assert.All(changes, name => Assert.False(app.MenuItem(name).Enabled, name));
+            Assert.True(app.MenuItem("menuAddCitation").Enabled);
+        });
+
+        [Fact]
+        public void AReadOnlyTreeOffersNoChange() => App.Run(app =>
+        {
+            app.OpenSources();
+            Assert.All(new[] { "menuAddCitation", "menuEditCitation", "menuDeleteCitation", "menuLinkCitation", "menuCopyCitation" },
+                name => Assert.False(app.MenuItem(name).Enabled, name));
+            Assert.False(app.Find<Panel>("panelSourceInfo").Enabled);
+        }, xml => xml.Replace("readOnly=\"false\"", "readOnly=\"true\""));
     }
 }

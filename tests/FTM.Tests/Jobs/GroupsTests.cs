@@ -1,0 +1,49 @@
+using System.Linq;
+using System.Windows.Forms;
+using FTM.Shared.Controls;
+using Xunit;
+
+namespace FTM.Tests.Jobs
+{
+    /// <summary>The groups list: each kind of group lists its citations; find; history; colour column.</summary>
+    public class GroupsTests
+    {
+        [Fact]
+        public void EachKindOfGroupListsItsCitationsAndTheUnlinkedRowTheRest() => App.Run(app =>
+        {
+            app.OpenSources();
+            app.SortGroups("Sources", 4);
+            app.SelectGroup(2, 2, 3);
+            app.SelectGroup(3, 6);
+
+            app.SortGroups("Repositories", 3);
+            Assert.Equal("National Archives", app.Groups.Items[0].Text);
+            app.SelectGroup(0, 1, 5);
+            app.SelectGroup(2, 4, 6);
+
+            app.SortGroups("Linked people", 6);
+            Assert.Equal("Carter, Thomas", app.Groups.Items[2].Text);
+            app.SelectGroup(2, 1, 2, 3, 4);
+            app.SelectGroup(5, 6);
+
+            app.SortGroups("All", 1);
+            app.SelectGroup(0, 1, 2, 3, 4, 5, 6);
+        });
+
+        [Fact]
+        public void FindSelectsTheFirstGroupStartingWithTheTextAndNextAndPreviousMoveAmongThem() => App.Run(app =>
+        {
+            app.OpenSources();
+            app.SortGroups("Linked people", 6);
+            app.Type(app.Find<TextBox>("txtFind", "SourcesListView"), "carter");
+            Assert.Equal(new[] { 2 }, app.Groups.SelectedIndices.Cast<int>());
+
+            app.Find<Button>("btnFindNext", "SourcesListView").PerformClick();
+            Assert.Equal(new[] { 3 }, app.Groups.SelectedIndices.Cast<int>());
+            app.Find<Button>("btnFindNext", "SourcesListView").PerformClick();
+            Assert.Equal(new[] { 3 }, app.Groups.SelectedIndices.Cast<int>());
+            app.Find<Button>("btnFindPrev", "SourcesListView").PerformClick();
+            Assert.Equal(new[] { 2 }, app.Groups.SelectedIndices.Cast<int>());
+        });
+    }
+}
