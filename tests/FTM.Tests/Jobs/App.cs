@@ -108,6 +108,27 @@ namespace FTM.Tests.Jobs
         public T Find<T>(string name, string view = null) where T : Control =>
             All(view == null ? Form : Find<Control>(view)).OfType<T>().First(c => c.Name == name);
 
+        /// <summary>Enters a field, replaces its text and leaves it, as a user does.</summary>
+        public void Edit(Control field, string text)
+        {
+            field.Focus();
+            Pump(50);
+            field.Text = text;
+            Find<ComboBox>("comboBoxMaster").Focus();
+            Pump();
+        }
+
+        /// <summary>Raises a control's protected On… event method as the user's action would.</summary>
+        public void Raise(Control control, string onEvent)
+        {
+            control.GetType().GetMethod(onEvent, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(EventArgs) }, null)
+                .Invoke(control, new object[] { EventArgs.Empty });
+            Pump();
+        }
+
+        /// <summary>The citation as saved in the tree file.</summary>
+        public TaldaTor.Shared.Interfaces.ICitation Saved(int citationId) => Reload().Citations.Get(new TaldaTor.Shared.Interfaces.SourceID(citationId));
+
         /// <summary>Types into a text box as the keyboard does: a key down, then the character.</summary>
         public void Type(Control control, string text)
         {
@@ -154,8 +175,13 @@ namespace FTM.Tests.Jobs
             Assert.True(condition(), "Timed out waiting for " + what);
         }
 
-        /// <summary>The tree file as saved.</summary>
-        public FtmDatabase Reload() => FtmDatabase.Open(Path);
+        /// <summary>The tree file as saved; the program's tree stays the current one.</summary>
+        public FtmDatabase Reload()
+        {
+            FtmDatabase saved = FtmDatabase.Open(Path);
+            typeof(FtmDatabase).GetField("_current", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Data);
+            return saved;
+        }
 
         public static IEnumerable<Control> All(Control parent) =>
             parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));

@@ -100,6 +100,15 @@ namespace FTM.UI.SourceModule
             }
 
             _selectedRepository = result.Repository;
+            if (isNew && _citation != null)
+            {
+                // The new master source becomes the edited citation's.
+                using (ISourceCommandPostUpdate command = SourceCommandCreator.Create<CommandEditCitation>())
+                {
+                    _citation.Master = result;
+                    command.UpdateCommand((int)_citation.ID, _citation.ToString());
+                }
+            }
             (isNew ? MasterSourceAdded : MasterSourceChanged).Raise(this, new EventArgs<IMasterSource>(result));
             return result;
         }
