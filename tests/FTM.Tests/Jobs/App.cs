@@ -23,6 +23,7 @@ namespace FTM.Tests.Jobs
         private readonly Queue<Action<Form>> _answers = new Queue<Action<Form>>();
         private readonly System.Windows.Forms.Timer _answerTimer = new System.Windows.Forms.Timer { Interval = 50 };
         private readonly SynchronizationContext _previousContext;
+        private readonly HashSet<Form> _answering = new HashSet<Form>();
 
         /// <summary>Starts the program on a copy of the sample tree, changed by <paramref name="edit"/> if given.</summary>
         public App(Func<string, string> edit = null)
@@ -95,7 +96,7 @@ namespace FTM.Tests.Jobs
         public void ClickMenu(string nameOrText)
         {
             ToolStripMenuItem item = MenuItem(nameOrText);
-            Assert.True(item.Enabled && item.Visible, nameOrText + " is not available");
+            Assert.True(item.Enabled && item.Available, nameOrText + " is not available");
             item.PerformClick();
             Pump();
         }
@@ -191,10 +192,23 @@ namespace FTM.Tests.Jobs
 
         private void AnswerTick(object sender, EventArgs e)
         {
-            Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != Form && f.Visible && f.Modal);
+            Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != Form && f.Visible && f.Modal && !_answering.Contains(f));
             if (modal != null && _answers.Count > 0)
             {
-                _answers.Dequeue()(modal);
+                // Answered from the message queue, not in this tick, so the timer ticks on for windows the answer opens.
+                Action<Form> answer = _answers.Dequeue();
+                _answering.Add(modal);
+                modal.BeginInvoke(new Action(() =>
+                {
+                    try
+                    {
+                        answer(modal);
+                    }
+                    finally
+                    {
+                        _answering.Remove(modal);
+                    }
+                }));
             }
         }
 
