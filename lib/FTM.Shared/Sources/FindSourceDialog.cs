@@ -50,13 +50,6 @@ namespace FTM.Sources.Views
             Filter();
         }
 
-        /// <summary>The text searched for.</summary>
-        public string FindText
-        {
-            get => _find.Text;
-            set => _find.Text = value ?? string.Empty;
-        }
-
         /// <summary>The citation selected in the list, or null.</summary>
         public ICitation SelectedCitation => (_list.SelectedItem as Entry)?.Citation;
 

@@ -21,6 +21,7 @@ namespace FTM.Sources
         private readonly TableLayoutPanel _fields;
         private readonly string _caption;
         private readonly int _width, _height;
+        private readonly Label _message;
         private IWorkspace _workspace;
 
         #endregion
@@ -43,6 +44,8 @@ namespace FTM.Sources
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, AutoSize = true, Padding = new Padding(8), TabIndex = 1 };
             buttons.Controls.Add(ButtonCancel);
             buttons.Controls.Add(ButtonOK);
+            _message = new Label { Name = "labelMessage", AutoSize = true, ForeColor = Color.Firebrick, Margin = new Padding(3, 9, 3, 3) };
+            buttons.Controls.Add(_message);
 
             Controls.Add(_fields);
             Controls.Add(buttons);
@@ -106,12 +109,7 @@ namespace FTM.Sources
         {
             int row = _fields.RowCount++;
             _fields.RowStyles.Add(fill ? new RowStyle(SizeType.Percent, 100F) : new RowStyle(SizeType.AutoSize));
-            var caption = new Label
-            {
-                Text = label, AutoSize = true, TabIndex = row * 2,
-                Anchor = fill ? AnchorStyles.Left | AnchorStyles.Top : AnchorStyles.Left,
-                Margin = new Padding(3, fill ? 6 : 3, 3, 3)
-            };
+            var caption = new Label { Text = label, AutoSize = true, TabIndex = row * 2, Anchor = AnchorStyles.Left | AnchorStyles.Top, Margin = new Padding(3, 6, 3, 3) };
             field.Dock = DockStyle.Fill;
             field.TabIndex = row * 2 + 1;
             _fields.Controls.Add(caption, 0, row);
@@ -121,10 +119,10 @@ namespace FTM.Sources
         /// <summary>Checks the input when OK is pressed; false keeps the dialog open.</summary>
         protected virtual bool ValidateInput() => true;
 
-        /// <summary>Tells the user what is wrong, focuses <paramref name="field"/> and returns false.</summary>
+        /// <summary>Tells the user what is wrong (next to the buttons), focuses <paramref name="field"/> and returns false.</summary>
         protected bool Refuse(Control field, string message)
         {
-            MessageBox.Show(FindForm(), message, _caption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            _message.Text = message;
             field.Focus();
             return false;
         }

@@ -24,6 +24,7 @@ namespace FTM.Tests.Jobs
         private readonly System.Windows.Forms.Timer _answerTimer = new System.Windows.Forms.Timer { Interval = 50 };
         private readonly SynchronizationContext _previousContext;
         private readonly HashSet<Form> _answering = new HashSet<Form>();
+        private System.Runtime.ExceptionServices.ExceptionDispatchInfo _answerFailure;
 
         /// <summary>Starts the program on a copy of the sample tree, changed by <paramref name="edit"/> if given.</summary>
         public App(Func<string, string> edit = null)
@@ -48,6 +49,7 @@ namespace FTM.Tests.Jobs
             using (var app = new App(edit))
             {
                 test(app);
+                app._answerFailure?.Throw();
             }
         });
 
@@ -120,11 +122,21 @@ namespace FTM.Tests.Jobs
         }
 
         /// <summary>Raises a control's protected On… event method as the user's action would.</summary>
-        public void Raise(Control control, string onEvent)
+        public void Raise(Control control, string onEvent, EventArgs args = null)
         {
-            control.GetType().GetMethod(onEvent, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(EventArgs) }, null)
-                .Invoke(control, new object[] { EventArgs.Empty });
+            args = args ?? EventArgs.Empty;
+            control.GetType().GetMethod(onEvent, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { args.GetType() }, null)
+                .Invoke(control, new object[] { args });
             Pump();
+        }
+
+        /// <summary>Selects the citation at that place in the citations list and waits for the edit pane to show it.</summary>
+        public void SelectCitation(int index)
+        {
+            Citations.SelectedIndices.Clear();
+            Citations.SelectedIndices.Add(index);
+            Citations.FocusedItem = Citations.Items[index];
+            WaitFor(() => Root.State["SelectedCitation"] == Citations.GetCitationBySortedIndex(index), "citation " + index + " selected");
         }
 
         /// <summary>The citation as saved in the tree file.</summary>
@@ -203,6 +215,12 @@ namespace FTM.Tests.Jobs
                     try
                     {
                         answer(modal);
+                    }
+                    catch (Exception ex)
+                    {
+                        // A window the test did not expect: close it so the program goes on, and fail the test.
+                        _answerFailure = _answerFailure ?? System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex);
+                        modal.Close();
                     }
                     finally
                     {

@@ -67,7 +67,7 @@ namespace FTM.UI.SourceModule
         internal void InitializeMediaList(ICitation citation)
         {
             sourceCitation = citation;
-            if (this.WorkItem.Status == WorkItemStatus.Inactive && 
+            if (this.WorkItem.Status == WorkItemStatus.Active && 
                 this.View.IsViewActive && 
                 citation != null)
             {
