@@ -145,7 +145,8 @@ namespace FTM.UI.SourceModule
         public void OnSourceSelected(object sender, EventArgs<ICitation> e)
         {
             _citation = e.Data;
-            WorkItem.RootWorkItem.State["SelectedCitation"] = e.Data;
+            // The workspace's own work item holds the selection too, where an added citation was left by its command.
+            WorkItem.RootWorkItem.State["SelectedCitation"] = WorkItem.State["SelectedCitation"] = e.Data;
             View.DisplaySourceInformation(e.Data);
         }
 
@@ -164,7 +165,7 @@ namespace FTM.UI.SourceModule
             if (_citation != null && Array.Exists(e.Data, d => d.ID == _citation.ID))
             {
                 _citation = null;
-                WorkItem.RootWorkItem.State["SelectedCitation"] = null;
+                WorkItem.RootWorkItem.State["SelectedCitation"] = WorkItem.State["SelectedCitation"] = null;
                 View.DisplaySourceInformation(null);
             }
         }
