@@ -12,23 +12,29 @@ namespace FTM.Tests
     public static class Ui
     {
         private static readonly BlockingCollection<Action> _work = new BlockingCollection<Action>();
+        private static readonly Thread _thread;
 
         static Ui()
         {
-            var thread = new Thread(() =>
+            _thread = new Thread(() =>
             {
                 foreach (Action action in _work.GetConsumingEnumerable())
                 {
                     action();
                 }
             }) { IsBackground = true };
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
+            _thread.SetApartmentState(ApartmentState.STA);
+            _thread.Start();
         }
 
         /// <summary>Runs the test code on the UI thread and rethrows its failure.</summary>
         public static void Run(Action test)
         {
+            if (Thread.CurrentThread == _thread)
+            {
+                test();
+                return;
+            }
             ExceptionDispatchInfo failure = null;
             using (var done = new ManualResetEventSlim())
             {

@@ -45,5 +45,40 @@ namespace FTM.Tests.Jobs
             app.Find<Button>("btnFindPrev", "SourcesListView").PerformClick();
             Assert.Equal(new[] { 2 }, app.Groups.SelectedIndices.Cast<int>());
         });
+
+        [Fact]
+        public void TheHistoryListsTheCitationsTouchedInThisRun() => App.Run(app =>
+        {
+            app.OpenSources();
+            app.Edit(app.Find<TextBox>("textBoxCitationDetail"), "Piece 1234, folio 57");
+            app.SelectCitation(1);
+            app.Edit(app.Find<TextBox>("textBoxCitationText"), "Ann Hill, daughter");
+
+            app.Find<ToolStrip>("btnStack").Items[1].PerformClick();
+            app.WaitFor(() => app.Groups.VirtualListSize == 2, "two citations in the history");
+            Assert.StartsWith("General Register Office, 1881 England Census, National Archives; Piece 1234, folio 57", app.Groups.Items[0].Text);
+            app.SelectGroup(1, 1, 5);
+        });
+
+        [Fact]
+        public void LinkedPeopleShowTheirColourGroupsWhenColourCodingIsOn() => Ui.Run(() =>
+        {
+            FTM.Shared.Settings.Default.PeopleIndexColorCoding = true;
+            try
+            {
+                App.Run(app =>
+                {
+                    app.OpenSources();
+                    app.SortGroups("Linked people", 6);
+                    Assert.True(app.Groups.Columns[1].Width > 0);
+                    var colours = (PersonColorSubItem)app.Groups.Items[2].SubItems[1];
+                    Assert.Equal(new[] { System.Drawing.Color.Red.ToArgb() }, colours.PersonColors.Select(c => c.ToArgb()));
+                }, xml => xml.Replace("given=\"Thomas\"", "given=\"Thomas\" colors=\"#FF0000\""));
+            }
+            finally
+            {
+                FTM.Shared.Settings.Default.PeopleIndexColorCoding = false;
+            }
+        });
     }
 }
