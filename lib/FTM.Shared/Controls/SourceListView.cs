@@ -14,7 +14,7 @@ namespace FTM.Shared.Controls
     /// </summary>
     public class SourceListView : ColorCodingListView
     {
-        private SortedCitationCopy _sorted;
+        private IFtmCitationTextSortedList _sorted;
         private IList<ICitation> _unsorted;
         private readonly Dictionary<SourceID, ICitation> _citationsById = new Dictionary<SourceID, ICitation>();
         private readonly Dictionary<int, ListViewItem> _cachedItems = new Dictionary<int, ListViewItem>();
@@ -41,11 +41,11 @@ namespace FTM.Shared.Controls
 
         #region Properties
 
-        /// <summary>The citation ids and texts in display order. The list keeps (and returns) its own copy, so the caller may dispose the one it set.</summary>
+        /// <summary>The citation ids and texts in display order.</summary>
         public IFtmCitationTextSortedList SortedCitations
         {
             get => _sorted;
-            set { _sorted = value == null ? null : new SortedCitationCopy(value); Reload(); }
+            set { _sorted = value; Reload(); }
         }
 
         /// <summary>The citations listed (any order); rows find their citation here by id.</summary>
@@ -179,48 +179,5 @@ namespace FTM.Shared.Controls
         }
 
         #endregion
-
-        /// <summary>A copy of a sorted citation list: its ids, texts and the prefix search on them.</summary>
-        private sealed class SortedCitationCopy : IFtmCitationTextSortedList
-        {
-            private readonly SourceID[] _ids;
-            private readonly string[] _texts;
-            private readonly Dictionary<SourceID, int> _indexes = new Dictionary<SourceID, int>();
-
-            public SortedCitationCopy(IFtmCitationTextSortedList list)
-            {
-                _ids = new SourceID[list.Count];
-                _texts = new string[list.Count];
-                for (int i = 0; i < _ids.Length; i++)
-                {
-                    _ids[i] = list[i];
-                    _texts[i] = list.GetText(i) ?? string.Empty;
-                    _indexes[_ids[i]] = i;
-                }
-            }
-
-            public int Count => _ids.Length;
-            public SourceID this[int sortedIndex] => _ids[sortedIndex];
-            public string GetText(int sortedIndex) => _texts[sortedIndex];
-            public int IndexOf(SourceID id) => _indexes.TryGetValue(id, out int i) ? i : -1;
-            public bool Contains(SourceID id) => _indexes.ContainsKey(id);
-            public int FindFirstIndex(string prefix) => FindNextIndex(prefix, 0);
-            public void Dispose() { } // nothing to free: the copy lives as long as the list shows it
-
-            public int FindNextIndex(string prefix, int start)
-            {
-                for (int i = Math.Max(0, start); i < _texts.Length; i++) if (Matches(i, prefix)) return i;
-                return -1;
-            }
-
-            public int FindPrevIndex(string prefix, int start)
-            {
-                for (int i = Math.Min(start, _texts.Length - 1); i >= 0; i--) if (Matches(i, prefix)) return i;
-                return -1;
-            }
-
-            private bool Matches(int index, string prefix) =>
-                _texts[index].TrimStart().StartsWith(prefix ?? string.Empty, StringComparison.CurrentCultureIgnoreCase);
-        }
     }
 }

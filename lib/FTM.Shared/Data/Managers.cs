@@ -357,11 +357,9 @@ namespace FTM.Data.Sort
         public int FindNextIndex(string prefix, int start) => FindNext(_texts, prefix, start);
         public int FindPrevIndex(string prefix, int start) => FindPrev(_texts, prefix, start);
 
-        public virtual void Dispose()
+        /// <summary>Nothing to free: the snapshot stays readable by whoever still shows it.</summary>
+        public void Dispose()
         {
-            _items = new List<T>();
-            _texts = new List<string>();
-            _index = new Dictionary<TId, int>();
         }
 
         private static bool Matches(string text, string prefix) =>
@@ -417,12 +415,5 @@ namespace FTM.Data.Sort
         public int FindFirstIndexAmongName(string prefix, bool reverse) => FindNext(reverse ? _reverseNames : _names, prefix, 0);
         public int FindNextIndexAmongName(string prefix, int start, bool reverse) => FindNext(reverse ? _reverseNames : _names, prefix, start);
         public int FindPrevIndexAmongName(string prefix, int start, bool reverse) => FindPrev(reverse ? _reverseNames : _names, prefix, start);
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            _names = new List<string>();
-            _reverseNames = new List<string>();
-        }
     }
 }

@@ -126,7 +126,7 @@ namespace FTM.Tests.Jobs
             Links(app, 1).Items[0].Selected = true;
             app.Answer(dialog =>
             {
-                App.All(dialog).OfType<CheckBox>().Single(c => c.Text == "Clear and legible").Checked = true;
+                App.All(dialog).OfType<CheckBox>().Single(c => c.Name == "checkClear").Checked = true;
                 App.Click(dialog, "OK");
             });
             ClickTool(app, "tsbRate");

@@ -22,12 +22,12 @@ namespace FTM.UI.SourceModule
 
         public override void Run()
         {
-            RateSourceView view = WorkItem.Items.AddNew<RateSourceView>();
-            view.Init(_evidenceData, _title);
-            WorkItem.Workspaces["ModalWindows"].Show(view);
-            if (view.Accepted)
+            using (var view = new RateSourceView(_evidenceData, _title))
             {
-                _evidenceData = view.GetEvidenceData();
+                if (view.ShowModal(WorkItem))
+                {
+                    _evidenceData = view.GetEvidenceData();
+                }
             }
             WorkItem.Terminate();
         }

@@ -1,9 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using TaldaTor.Shared.Interfaces;
+using FTM.Sources;
 using Microsoft.Practices.CompositeUI.SmartParts;
-using Microsoft.Practices.SmartClient.Library.Workspaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.UI.SourceModule
 {
@@ -12,52 +12,31 @@ namespace FTM.UI.SourceModule
     /// and a score of 0 to 4 stars, either chosen or calculated from the qualities.
     /// </summary>
     [SmartPart, ToolboxItem(false)]
-    public class RateSourceView : UserControl, ISmartPartInfoProvider
+    public class RateSourceView : ModalDialog
     {
-        private readonly CheckBox _original = new CheckBox { Text = "Original source", AutoSize = true };
-        private readonly CheckBox _primary = new CheckBox { Text = "Primary information", AutoSize = true };
-        private readonly CheckBox _direct = new CheckBox { Text = "Direct evidence", AutoSize = true };
-        private readonly CheckBox _clear = new CheckBox { Text = "Clear and legible", AutoSize = true };
-        private readonly CheckBox _calculated = new CheckBox { Text = "Calculate the score from the qualities", AutoSize = true };
-        private readonly NumericUpDown _score = new NumericUpDown { Minimum = 0, Maximum = 4, Width = 50 };
-        private readonly TextBox _justification = new TextBox { Multiline = true, Height = 60, Width = 330 };
-        private readonly Button _ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
-        private readonly Button _cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-        private string _title;
-        private string _footnote;
-
-        public RateSourceView()
-        {
-            var layout = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, Padding = new Padding(10), WrapContents = false };
-            var scoreRow = new FlowLayoutPanel { AutoSize = true };
-            scoreRow.Controls.Add(new Label { Text = "Score (stars):", AutoSize = true, Anchor = AnchorStyles.Left });
-            scoreRow.Controls.Add(_score);
-            var buttons = new FlowLayoutPanel { AutoSize = true };
-            buttons.Controls.Add(_ok);
-            buttons.Controls.Add(_cancel);
-            layout.Controls.AddRange(new Control[] { _original, _primary, _direct, _clear, _calculated, scoreRow,
-                new Label { Text = "Justification:", AutoSize = true }, _justification, buttons });
-            Controls.Add(layout);
-            Size = new System.Drawing.Size(360, 330);
-
-            EventHandler recalculate = (s, e) => UpdateScore();
-            _original.CheckedChanged += recalculate;
-            _primary.CheckedChanged += recalculate;
-            _direct.CheckedChanged += recalculate;
-            _clear.CheckedChanged += recalculate;
-            _calculated.CheckedChanged += recalculate;
-            _ok.Click += (s, e) => Accepted = true;
-        }
-
-        /// <summary>Whether the dialog was closed with OK.</summary>
-        public bool Accepted { get; private set; }
+        private readonly CheckBox _original = new CheckBox { Name = "checkOriginal" };
+        private readonly CheckBox _primary = new CheckBox { Name = "checkPrimary" };
+        private readonly CheckBox _direct = new CheckBox { Name = "checkDirect" };
+        private readonly CheckBox _clear = new CheckBox { Name = "checkClear" };
+        private readonly CheckBox _calculated = new CheckBox { Name = "checkCalculated" };
+        private readonly NumericUpDown _score = new NumericUpDown { Name = "numericScore", Minimum = 0, Maximum = 4 };
+        private readonly TextBox _justification = new TextBox { Name = "textJustification", Multiline = true };
+        private readonly string _footnote;
 
         /// <summary>
-        /// Shows a rating.
+        /// Shows a rating; <paramref name="title"/> tells what it is the rating of.
         /// </summary>
-        public void Init(EvidenceData data, string title)
+        public RateSourceView(EvidenceData data, string title)
+            : base(Properties.Resources.RateSourceTitle + " - " + title, 420, 340)
         {
-            _title = title;
+            AddField("Original source:", _original);
+            AddField("Primary information:", _primary);
+            AddField("Direct evidence:", _direct);
+            AddField("Clear and legible:", _clear);
+            AddField("Calculate the score:", _calculated);
+            AddField("Score (stars):", _score);
+            AddField("Justification:", _justification, true);
+
             _footnote = data.Footnote;
             _original.Checked = data.Original;
             _primary.Checked = data.Primary;
@@ -66,8 +45,14 @@ namespace FTM.UI.SourceModule
             _calculated.Checked = data.Calculated;
             _score.Value = Math.Max(0, Math.Min(4, data.Score));
             _justification.Text = data.Justification;
-            Accepted = false;
             UpdateScore();
+
+            EventHandler recalculate = (s, e) => UpdateScore();
+            _original.CheckedChanged += recalculate;
+            _primary.CheckedChanged += recalculate;
+            _direct.CheckedChanged += recalculate;
+            _clear.CheckedChanged += recalculate;
+            _calculated.CheckedChanged += recalculate;
         }
 
         /// <summary>
@@ -88,6 +73,7 @@ namespace FTM.UI.SourceModule
             };
         }
 
+        /// <summary>A calculated score is the number of qualities the evidence has.</summary>
         private void UpdateScore()
         {
             _score.Enabled = !_calculated.Checked;
@@ -95,16 +81,6 @@ namespace FTM.UI.SourceModule
             {
                 _score.Value = (_original.Checked ? 1 : 0) + (_primary.Checked ? 1 : 0) + (_direct.Checked ? 1 : 0) + (_clear.Checked ? 1 : 0);
             }
-        }
-
-        public ISmartPartInfo GetSmartPartInfo(Type smartPartInfoType)
-        {
-            var info = new WindowSmartPartInfo { Modal = true, ControlBox = true, MinimizeBox = false, MaximizeBox = false, Width = Width, Height = Height, Title = Properties.Resources.RateSourceTitle + " - " + _title };
-            info.Keys["AcceptButton"] = _ok;
-            info.Keys["CancelButton"] = _cancel;
-            info.Keys["FormBorderStyle"] = FormBorderStyle.FixedDialog;
-            info.Keys["FormStartPosition"] = FormStartPosition.CenterParent;
-            return info;
         }
     }
 }
