@@ -42,16 +42,12 @@ namespace FTM.Shared
         public const string Sources_View = "Sources_View";
         public const string Sources_View_AllSourceCitations = "Sources_View_AllSourceCitations";
         public const string Sources_All = "Sources_All";
-        /// <summary>Adds a citation from the Sources menu (the program has always spelled it "Sourcees_").</summary>
-        public const string Sources_AddCitation = "Sourcees_AddCitation";
         public const string Sources_EditCitation = "Sources_EditCitation";
         public const string Sources_DeleteCitation = "Sources_DeleteCitation";
         public const string Sources_ReplaceCitation = "Sources_ReplaceCitation";
         public const string Sources_CopyCitation = "Sources_CopyCitation";
         public const string Sources_LinkCitation = "Sources_LinkCitation";
         public const string Sources_LinkMultipleCitations = "Sources_LinkMultipleCitations";
-        public const string SourceDeleteSource = "SourceDeleteSource";
-        public const string SourceDeleteMultipleSources = "SourceDeleteMultipleSources";
         #endregion
 
         #region Citations, master sources and repositories
@@ -69,8 +65,6 @@ namespace FTM.Shared
         #endregion
 
         #region People
-        public const string People_View = "People_View";
-        public const string People_ViewPerson = "People_ViewPerson";
         public const string EditPerson = "EditPerson";
         public const string DeletePerson = "DeletePerson";
         #endregion
