@@ -67,10 +67,10 @@ namespace FTM
             RootWorkItem.EventTopics[EventTopicNames.FtmDatabaseClosing].Fire(this, EventArgs.Empty, RootWorkItem, PublicationScope.Global);
             foreach (ApplicationSettingsBase settings in _modules.SelectMany(m => m.Settings).Concat(new[] { FTM.Shared.Settings.Default }))
             {
-                // Mono writes every setting and writes one that was never read as empty: read each first.
+                // Mono writes every setting, and writes one that was not assigned as empty: assign each its own value.
                 foreach (SettingsProperty property in settings.Properties)
                 {
-                    object value = settings[property.Name];
+                    settings[property.Name] = settings[property.Name];
                 }
                 settings.Save();
             }

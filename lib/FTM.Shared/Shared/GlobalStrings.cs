@@ -15,7 +15,7 @@ namespace FTM.Shared
         public static string ColorColumnHeader => "Color";
         public static string ComboOptionNone => "<None>";
         public static string RepositoryNone => "No repository";
-        public static string SourceListUnlinked => "(Citations without a source)";
+        public static string SourceListUnlinked => "(Unlinked citations)";
         public static string Preferred => "Preferred";
         public static string CtrlPlus => "Ctrl+";
         public static string WindowTitleBlank => " ";

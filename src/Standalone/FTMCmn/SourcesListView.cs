@@ -133,7 +133,7 @@ public partial class SourcesListView : UserControl, ISourcesListView
             lstSource.HideColorColumn();
         }
 
-        colName.Width = ClientRectangle.Width - SystemInformation.VerticalScrollBarWidth - 4 - colColor.Width;
+        colName.Width = Math.Max(0, ClientRectangle.Width - SystemInformation.VerticalScrollBarWidth - 4 - colColor.Width);
     }
 
     private void cbxSort_SelectedIndexChanged(object sender, System.EventArgs e)

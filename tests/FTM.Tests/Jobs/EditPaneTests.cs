@@ -56,6 +56,11 @@ namespace FTM.Tests.Jobs
             note.Select(0, 6);
             app.Find<Button>("buttonItalicizeFootnote").PerformClick();
             Assert.Contains(@"\i", app.Saved(1).Footnote);
+            note.Select(10, 7);
+            app.Find<Button>("buttonUnderlineFootnote").PerformClick();
+            string footnote = app.Saved(1).Footnote;
+            Assert.Contains(@"\i", footnote);
+            Assert.Contains(@"\ul", footnote);
 
             app.AnswerWith("OK");
             app.Find<Button>("buttonResetFootnote").PerformClick();

@@ -414,7 +414,7 @@ namespace FTM.UI.SourceModule
 
         private void splitContainer1_MouseMove(object sender, MouseEventArgs e)
         {
-            if (e.Y <= GlobalResources.vertical_splitter_hide.Height)
+            if (e.Y <= GlobalResources.vertical_splitter_hide.Height && _view.splitContainer1.SplitterRectangle.Contains(e.Location))
             {
                 _view.splitContainer1.Cursor = Cursors.Hand;
                 Rectangle r = this._view.splitContainer1.SplitterRectangle;

@@ -407,6 +407,7 @@ namespace FTM.UI.SourceModule
 
             // Get the text into the format that we need to examine it fully.
             _hiddenRTB.Rtf = richTextBoxFootnote.SelectedRtf;
+            _hiddenRTB.Select(0, 0);
 
             // We can't tell what the start state of a character is given a "Strikeout" or other non-used enum.
             Font currentFont = richTextBoxFootnote.SelectionFont;
