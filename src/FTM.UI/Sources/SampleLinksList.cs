@@ -283,7 +283,7 @@ namespace FTM.UI.SourceModule
             if (lstLinks.SelectedIndices.Count != 0)
             {
                 Tuple<IPerson, IFact, ICitation> citation = _presenter.EvidenceList[lstLinks.SelectedIndices[0]];
-                string footnote = citation.Item3.ToString(format);
+                string footnote = citation.Item3?.ToString(format) ?? string.Empty;
 
                 if (1000 < footnote.Length)
                 {
@@ -294,13 +294,13 @@ namespace FTM.UI.SourceModule
                     string.Format(
                         GlobalStrings.DeleteSourceLinkConfirmation,
                         "\r\r" + footnote,
-                        citation.Item2.Type.ToString(),
+                        citation.Item2?.Type.ToString(),
                         citation.Item1.ToString()),
                     GlobalStrings.UnlinkSourcePersonPlaceTitle,
                     MessageBoxButtons.YesNo,
                     MessageBoxIcon.Question))
                 {
-                    _presenter.DeleteSourceLink(citation.Item2 as ICitationContainer, citation.Item3);
+                    _presenter.DeleteSourceLink(citation.Item2 as ICitationContainer ?? citation.Item1, citation.Item3);
                 }
             }
         }
@@ -535,12 +535,12 @@ namespace FTM.UI.SourceModule
                     }
 
                     Rectangle fillRect = e.Bounds;
-                    fillRect.X += iconArea.X + iconArea.Width;
-                    fillRect.Width -= fillRect.X;
+                    fillRect.X = iconArea.X + iconArea.Width;
+                    fillRect.Width -= fillRect.X - e.Bounds.X;
                     FillRectangle(e.Graphics, fillRect, backGround);
 
                     Rectangle textRect = e.Bounds;
-                    textRect.X += iconArea.X + iconArea.Width;
+                    textRect.X = iconArea.X + iconArea.Width;
                     textRect.Width -= selectedItemInsetWithoutDirections;
                     DrawText(e.Graphics, textRect, foreGround, e.Item.Text);
                 }

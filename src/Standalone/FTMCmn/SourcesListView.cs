@@ -284,21 +284,27 @@ public partial class SourcesListView : UserControl, ISourcesListView
                 }
             }
         }
-        catch (Exception) { }
+        catch (Exception ex)
+        {
+            FTM.Shared.Utils.InstrumentationTracer.TraceEvent(System.Diagnostics.TraceEventType.Error, 0, "Sources.RefreshSourceList", ex.Message);
+        }
 
         task ??= Task.Factory.StartNew(() => newListSize, token, TaskCreationOptions.None, TaskScheduler.Default);
         Task refreshTask = task.ContinueWith((task)=>
         {
             if (token.IsCancellationRequested)
             {
-                pictLoading.Hide();
-                _progressLoaded = false; // cancelling, hence reset
+                if (token == _cancellationTokenSource.Token) // not when a newer refresh has taken over
+                {
+                    pictLoading.Hide();
+                    _progressLoaded = false; // cancelling, hence reset
+                }
                 return;
             }
 
             ResetColumnsWidth();
 
-            totalCount += task.Result;
+            totalCount += task.Status == TaskStatus.RanToCompletion ? task.Result : 0;
             lstSource.VirtualListSize = totalCount;
 
             // after listsize update, enable combobox again to start next task.
@@ -340,7 +346,7 @@ public partial class SourcesListView : UserControl, ISourcesListView
             UpdateCaptionText(selectedOrder);
             _progressLoaded = false;// performed on UI thread. 
             pictLoading.Hide();
-        }, CancellationToken.None, TaskContinuationOptions.OnlyOnRanToCompletion, TaskScheduler.FromCurrentSynchronizationContext());
+        }, CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
 
         _factory.StartNew(() => refreshTask, token);
     }
@@ -393,12 +399,14 @@ public partial class SourcesListView : UserControl, ISourcesListView
 
         _selectedItem = lstSource.Items[lstSource.SelectedIndices[0]].Tag;
         int selectedIndex = _currentSortIndex;
+        object selectedItem = _selectedItem;
+        int currentStack = _currentStack;
 
         new Task(() =>
         {
-            if (STACKHISTORY == _currentStack)
+            if (STACKHISTORY == currentStack)
             {
-                _presenter.SelectSourceInHistoryList((ICitation)_selectedItem);
+                _presenter.SelectSourceInHistoryList((ICitation)selectedItem);
             }
             else
             {
@@ -409,15 +417,15 @@ public partial class SourcesListView : UserControl, ISourcesListView
                         break;
                     
                     case SourceListFilterType.MasterSource:
-                        _presenter.SelectMasterSource((IMasterSource)_selectedItem);
+                        _presenter.SelectMasterSource((IMasterSource)selectedItem);
                         break;
                     
                     case SourceListFilterType.Repository:
-                        _presenter.SelectSourceRepository((IRepository)_selectedItem);
+                        _presenter.SelectSourceRepository((IRepository)selectedItem);
                         break;
 
                     case SourceListFilterType.LinkedPerson:
-                        _presenter.SelectSourceLinkedToPerson((IPerson)_selectedItem);
+                        _presenter.SelectSourceLinkedToPerson((IPerson)selectedItem);
                         break;
                 }
             }
@@ -564,7 +572,7 @@ public partial class SourcesListView : UserControl, ISourcesListView
                             PersonColorSubItem subItem = new(person.ID) { PersonColors = colors };
                             e.Item.SubItems.Add(subItem);
 
-                            if (person is ICitationContainer icc && icc.Citations?.GetAssociatedCitations()?.Count() != 0)
+                            if (person is ICitationContainer icc && icc.Citations?.GetAssociatedCitations()?.Count() > 0)
                             {
                                 e.Item.ImageIndex = 0;
                             }
@@ -826,7 +834,7 @@ public partial class SourcesListView : UserControl, ISourcesListView
         int foundIndex = -1;
         string trimmedItem = "";
 
-        if (!String.IsNullOrEmpty(findString))
+        if (!String.IsNullOrEmpty(findString) && topIndex < bottomIndex)
         {
             int middle = (topIndex + bottomIndex) / 2;
             trimmedItem = lstSource.Items[middle].Text.ToUpper();
@@ -859,6 +867,10 @@ public partial class SourcesListView : UserControl, ISourcesListView
                         {
                             middle = i + 1;//if not same as search criteria, then start checking from here
                             break;
+                        }
+                        if (i == 0)
+                        {
+                            middle = 0;//the first item is the same as search criteria
                         }
                     }
                     foundIndex = middle;
@@ -1410,6 +1422,8 @@ public partial class SourcesListView : UserControl, ISourcesListView
             {
                 components.Dispose();
             }
+
+            delayTimer.Dispose();
         }
         base.Dispose(disposing);
     }

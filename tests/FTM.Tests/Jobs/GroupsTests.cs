@@ -1,6 +1,9 @@
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using FTM.Shared.Controls;
+using FTM.UI.SourceModule;
 using Xunit;
 
 namespace FTM.Tests.Jobs
@@ -16,11 +19,20 @@ namespace FTM.Tests.Jobs
             app.SelectGroup(2, 2, 3);
             app.SelectGroup(3, 6);
 
+            // The sorted lists the groups list reads are only replaced on the window's thread.
+            var presenter = (SourcesListViewPresenter)typeof(SourcesListView).GetField("_presenter", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(app.Find<SourcesListView>("SourcesListView"));
+            ComboBox sort = app.Find<ComboBox>("cbxSort");
+            sort.SelectedIndex = 2;
+            Thread.Sleep(500);
+            Assert.Null(presenter.RepositoryList);
             app.SortGroups("Repositories", 3);
             Assert.Equal("National Archives", app.Groups.Items[0].Text);
             app.SelectGroup(0, 1, 5);
             app.SelectGroup(2, 4, 6);
 
+            sort.SelectedIndex = 3;
+            Thread.Sleep(500);
+            Assert.Null(presenter.PersonList);
             app.SortGroups("Linked people", 6);
             Assert.Equal("Carter, Thomas", app.Groups.Items[2].Text);
             app.SelectGroup(2, 1, 2, 3, 4);

@@ -74,6 +74,24 @@ namespace FTM.Tests.Jobs
         });
 
         [Fact]
+        public void TheTabFollowsARenameAndAnUnlinkMadeInThePeopleWorkspace() => App.Run(app =>
+        {
+            app.OpenSources();
+            app.SelectGroup(1, 4);
+            ListView links = Links(app, 2);
+            IPerson william = app.Data.People.Get(3);
+            var rename = william.GetType().GetField("<Name>k__BackingField", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            rename.SetValue(william, Activator.CreateInstance(william.Name.GetType(), "Albert", "Carter"));
+            app.Root.EventTopics["PersonNameChanged"].Fire(this, new EventArgs<IPerson>(william), app.Root, PublicationScope.Global);
+            app.WaitFor(() => links.Items[0].Text == "Carter, Albert" && links.Items[1].Text == "Carter, Thomas", "the links sorted by the new name");
+
+            ICitation citation = app.Data.Citations.Get(new SourceID(4));
+            william.Citations.Detach(citation);
+            app.Root.EventTopics["SourceLinkDeleted"].Fire(this, new EventArgs<Tuple<ICitationContainer, ICitation>>(Tuple.Create<ICitationContainer, ICitation>(william, citation)), app.Root, PublicationScope.Global);
+            Assert.Equal("Carter, Thomas", Links(app, 1).Items[0].Text);
+        });
+
+        [Fact]
         public void GoingToOrEditingALinkedPersonHandsThePersonOn() => App.Run(app =>
         {
             var people = app.Root.Items.AddNew<PeopleWorkspace>();

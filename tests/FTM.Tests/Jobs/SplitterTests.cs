@@ -64,6 +64,10 @@ namespace FTM.Tests.Jobs
                     bottomHeight = bottom.Panel2.Height;
                     Assert.InRange(bottomHeight, 140, 160);
                     Assert.Equal(bottomHeight, settings.SourceBottomPanelSize);
+                    Drag(app, bottom, 3, bottom.SplitterRectangle.Y + 2);
+                    app.Find<Button>("tabNotes").PerformClick();
+                    Assert.True(settings.IsSourceBottomPanelOpen);
+                    Assert.InRange(bottom.Panel2.Height, bottomHeight - bottom.SplitterWidth, bottomHeight);
 
                     Drag(app, left, left.SplitterRectangle.X + 2, 5);
                     Assert.False(settings.IsSourceIndexOpen);

@@ -295,7 +295,10 @@ namespace FTM.UI.SourceModule
                     View.RefreshLinksList();
                 }
             }
-            catch (Exception ex) { }
+            catch (Exception ex)
+            {
+                FTM.Shared.Utils.InstrumentationTracer.TraceEvent(System.Diagnostics.TraceEventType.Error, 0, "Sources.RefreshLinksList", ex.Message);
+            }
         }
 
         [EventSubscription("SourceLinkAdded", ThreadOption.UserInterface)]
@@ -380,7 +383,7 @@ namespace FTM.UI.SourceModule
             {
                 foreach (EvidenceEnvelope evidence in new List<EvidenceEnvelope>(EvidenceList))
                 {
-                    if ((e.Data.Item1 as IFact).ID == evidence.Item2.ID && e.Data.Item2.ID == evidence.Item3.ID)
+                    if ((e.Data.Item1 is IFact fact ? fact.ID == evidence.Item2?.ID : (evidence.Item2 as IOwned)?.Owner == e.Data.Item1) && e.Data.Item2.ID == evidence.Item3.ID)
                     {
                         EvidenceList.Remove(evidence);
                     }
@@ -439,7 +442,7 @@ namespace FTM.UI.SourceModule
 
             if (EvidenceList.Any(evidence => e.Data.ID == evidence.Item1.ID && (nameFact == null || nameFact.ID == evidence.Item2.ID)))
             {
-                RefreshLinksList(null);
+                RefreshLinksList(CancellationToken.None);
             }
 
             if (WorkItemStatus.Active == WorkItem.Status)

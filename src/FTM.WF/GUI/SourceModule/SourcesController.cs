@@ -269,7 +269,7 @@ namespace FTM.UI.SourceModule
             {
                 if (Properties.Settings.Default.SourceBottomPanelSize > -1)
                 {
-                    _view.splitContainer3.SplitterDistance = Properties.Settings.Default.SourceBottomPanelSize;
+                    _view.splitContainer3.SplitterDistance = _view.splitContainer3.Height - Properties.Settings.Default.SourceBottomPanelSize;
                 }
                 _view.splitContainer3.Invalidate();
                 Properties.Settings.Default.IsSourceBottomPanelOpen = !Properties.Settings.Default.IsSourceBottomPanelOpen;
@@ -504,7 +504,7 @@ namespace FTM.UI.SourceModule
                     }
 
                     _tooltipShowing = false;
-                    this.tooltip.Hide(_view.splitContainer2);
+                    this.tooltip.Hide(_view.splitContainer1);
                     tooltipType = SliderTooltipType.None;
                 }
                 catch
@@ -870,6 +870,7 @@ namespace FTM.UI.SourceModule
                 Properties.Settings.Default.SourceBottomPanelSize = -1;
                 _userChangedBottom = false;
                 SetBottomPanelDefaultSize();
+                Properties.Settings.Default.IsSourceBottomPanelOpen = true;
             }
         }
 

@@ -251,6 +251,10 @@ namespace FTM.UI.SourceModule
                     View.LoadList(sourceList, result, isIncludeSourceTitle);
                     result.Dispose();
                 }
+                catch (Exception ex)
+                {
+                    Utils.InstrumentationTracer.TraceEvent(TraceEventType.Error, 0, "Sources.LoadCitations", ex.Message);
+                }
                 finally
                 {
                     WeakEventManagerHelper.DisableCleanup(bOldDisableCleanup);

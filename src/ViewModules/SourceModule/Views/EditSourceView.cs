@@ -305,7 +305,7 @@ namespace FTM.UI.SourceModule
                 this.lblTemplated.Visible = false;
             }
 
-            _saveChanges = false;
+            _saveChanges = true;
         }
 
         /// <summary>
@@ -987,6 +987,7 @@ namespace FTM.UI.SourceModule
                     _presenter.Dispose();
                 if (components != null)
                     components.Dispose();
+                _hiddenRTB.Dispose();
             }
             base.Dispose(disposing);
         }

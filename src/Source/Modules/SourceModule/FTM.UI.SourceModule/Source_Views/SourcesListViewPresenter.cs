@@ -174,7 +174,8 @@ namespace FTM.UI.SourceModule
                             _repositoryList?.Dispose();
                             _repositoryList = task.Result;
                             return _repositoryList.Count;
-                        });
+                        },
+                        TaskScheduler.FromCurrentSynchronizationContext());
             }
 
             return Task.Factory.StartNew(() => _repositoryList?.Count ?? 0,
@@ -206,7 +207,8 @@ namespace FTM.UI.SourceModule
                             _personList?.Dispose();
                             _personList = task.Result;
                             return _personList.Count;
-                        });
+                        },
+                        TaskScheduler.FromCurrentSynchronizationContext());
             }
 
             return Task.Factory.StartNew(() => _personList?.Count ?? 0,
@@ -576,6 +578,11 @@ namespace FTM.UI.SourceModule
                             IMasterSource masterSource = (source != null ? source.Master : this._selectedObject as IMasterSource);
                             GetMasterSource(true).ContinueWith(task =>
                                 {
+                                    if (this._masterSourceList == null)
+                                    {
+                                        return;
+                                    }
+
                                     if (this._selectedIndex < 0)
                                     {
                                         if (masterSource != null)
@@ -624,6 +631,11 @@ namespace FTM.UI.SourceModule
 
                         GetRepository(true).ContinueWith(task =>
                             {
+                                if (this._repositoryList == null)
+                                {
+                                    return;
+                                }
+
                                 if (repository == null)
                                 {
                                     if (source != null && source.Master != null && source.Master.Repository != null)
@@ -667,6 +679,11 @@ namespace FTM.UI.SourceModule
                         var person = _selectedObject as IPerson;
                         GetSourceLinkedPerson(true).ContinueWith(pfat =>
                             {
+                                if (this._personList == null)
+                                {
+                                    return;
+                                }
+
                                 if (person == null)
                                 {
                                     index = this._personList.Count;
