@@ -86,8 +86,10 @@ namespace FTM.UI.Common.Services
                 Icon icon = SystemIconFor(box.Image);
                 if (icon != null)
                 {
-                    var picture = new PictureBox { Image = icon.ToBitmap(), Location = new Point(Margin16, Margin16), Size = new Size(32, 32) };
+                    Bitmap bitmap = icon.ToBitmap();
+                    var picture = new PictureBox { Image = bitmap, Location = new Point(Margin16, Margin16), Size = new Size(32, 32) };
                     Controls.Add(picture);
+                    Disposed += (s, e) => bitmap.Dispose();
                     x = Margin16 * 2 + 32;
                     bottom = picture.Bottom;
                 }
@@ -95,7 +97,9 @@ namespace FTM.UI.Common.Services
                 int y = Margin16;
                 if (!string.IsNullOrEmpty(box.BoldHeaderText))
                 {
-                    y = AddLabel(box.BoldHeaderText, new Font(Font, FontStyle.Bold), x, y, textWidth).Bottom + 8;
+                    var bold = new Font(Font, FontStyle.Bold);
+                    y = AddLabel(box.BoldHeaderText, bold, x, y, textWidth).Bottom + 8;
+                    Disposed += (s, e) => bold.Dispose();
                 }
                 if (!string.IsNullOrEmpty(box.BodyText)) y = AddLabel(box.BodyText, Font, x, y, textWidth).Bottom;
                 int buttonTop = Math.Max(bottom, y) + 20;

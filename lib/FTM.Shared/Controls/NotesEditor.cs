@@ -62,7 +62,7 @@ namespace FTM.UI.Common
         /// </summary>
         public void DisplayNote(INoteContainer owner, NoteType type, string title, string directions)
         {
-            if (!ReferenceEquals(owner, _container)) CommitChanges();
+            if (!ReferenceEquals(owner, _container) || type != _noteType) CommitChanges();
             _container = owner;
             _noteType = type;
             _title.Text = title ?? string.Empty;

@@ -256,6 +256,7 @@ namespace FTM.Data.Model
     {
         private static readonly HashSet<string> _skipped = new HashSet<string>
             { "fonttbl", "colortbl", "stylesheet", "info", "pict", "header", "footer", "generator", "listtable", "listoverridetable" };
+        private static readonly Encoding _ansi = Encoding.GetEncoding(1252);
         /// <summary>Converts.</summary>
         public static string ToPlain(string text)
         {
@@ -267,13 +268,14 @@ namespace FTM.Data.Model
             var sb = new StringBuilder();
             var skip = new Stack<bool>();
             bool skipping = false;
+            int ucSkip = 1, pendingSkip = 0;
             for (int i = 0; i < text.Length; i++)
             {
                 char c = text[i];
                 if (c == '{') { skip.Push(skipping); continue; }
                 if (c == '}') { skipping = skip.Count > 0 && skip.Pop(); continue; }
                 if (c == '\r' || c == '\n') continue;
-                if (c != '\\') { if (!skipping) sb.Append(c); continue; }
+                if (c != '\\') { if (pendingSkip > 0) pendingSkip--; else if (!skipping) sb.Append(c); continue; }
 
                 if (++i >= text.Length) break;
                 c = text[i];
@@ -281,8 +283,9 @@ namespace FTM.Data.Model
                 if (c == '*') { skipping = true; continue; }
                 if (c == '\'')
                 {
-                    if (i + 2 < text.Length && !skipping)
-                        sb.Append((char)Convert.ToInt32(text.Substring(i + 1, 2), 16));
+                    if (pendingSkip > 0) pendingSkip--;
+                    else if (i + 2 < text.Length && !skipping)
+                        sb.Append(_ansi.GetString(new[] { (byte)Convert.ToInt32(text.Substring(i + 1, 2), 16) }));
                     i += 2;
                     continue;
                 }
@@ -301,10 +304,11 @@ namespace FTM.Data.Model
                 else if (skipping) continue;
                 else if (word == "par" || word == "line") sb.Append('\n');
                 else if (word == "tab") sb.Append('\t');
+                else if (word == "uc" && int.TryParse(number, out int count)) ucSkip = count;
                 else if (word == "u" && int.TryParse(number, out int code))
                 {
                     sb.Append((char)(code < 0 ? code + 65536 : code));
-                    if (i + 1 < text.Length && text[i + 1] == '?') i++;
+                    pendingSkip = ucSkip;
                 }
             }
             return sb.ToString().TrimEnd('\n');

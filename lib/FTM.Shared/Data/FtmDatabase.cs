@@ -21,6 +21,7 @@ namespace FTM.Data
     {
         private static FtmDatabase _current;
         private readonly object _lock = new object();
+        private readonly object _saveLock = new object();
         private readonly Dictionary<int, string> _templates = new Dictionary<int, string>();
         private int _commandDepth;
 
@@ -75,12 +76,15 @@ namespace FTM.Data
         public void Save()
         {
             if (IsReadOnly) return;
-            XDocument doc;
-            lock (_lock) doc = ToXml();
-            string temp = Path + ".saving";
-            doc.Save(temp);
-            File.Copy(temp, Path, true);
-            File.Delete(temp);
+            lock (_saveLock)
+            {
+                XDocument doc;
+                lock (_lock) doc = ToXml();
+                string temp = Path + ".saving";
+                doc.Save(temp);
+                File.Copy(temp, Path, true);
+                File.Delete(temp);
+            }
         }
 
         /// <summary>Stops being the current tree.</summary>

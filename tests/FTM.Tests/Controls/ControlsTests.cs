@@ -111,5 +111,19 @@ namespace FTM.Tests.Controls
                 Assert.Equal(new[] { "created In the vestry", "updated In the north vestry", "deleted In the north vestry" }, events);
             }
         });
+
+        [Fact]
+        public void ShowingAnotherNoteTypeStoresTheTypedText() => Ui.Run(() =>
+        {
+            using (var tree = new TestTree())
+            using (var editor = new NotesEditor())
+            {
+                var citation = (INoteContainer)tree.Citation(2);
+                editor.DisplayNote(citation, NoteType.Note, "Source notes", "");
+                editor.Controls.OfType<TextBox>().Single().Text = "In the vestry";
+                editor.DisplayNote(citation, NoteType.Research, "Research notes", "");
+                Assert.Equal(new[] { "In the vestry" }, SavedNotes(tree, 2));
+            }
+        });
     }
 }

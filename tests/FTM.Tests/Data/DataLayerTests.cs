@@ -173,6 +173,18 @@ namespace FTM.Tests.Data
             }
         }
 
+        [Theory]
+        [InlineData(@"{\rtf1\ansi \u8220\'93Old\u8221\'94}", "\u201cOld\u201d")]
+        [InlineData(@"{\rtf1\ansi\ansicpg1252 \'93Old\'94 \'96 copy}", "\u201cOld\u201d \u2013 copy")]
+        public void RichFootnoteEscapesGiveEachCharacterOnce(string footnote, string expected)
+        {
+            using (var tree = new TestTree())
+            {
+                tree.Citation(4).Footnote = footnote;
+                Assert.Equal(expected, tree.Citation(4).ToString("FRN"));
+            }
+        }
+
         [Fact]
         public void ShortFormIsTheCitationsOwnPartAndFormatInfoPicksTheFormat()
         {
@@ -228,6 +240,16 @@ namespace FTM.Tests.Data
                 Assert.Equal(1, ((INoteContainer)tree.Citation(1)).Notes.Count);
                 Assert.True(tree.Db.DynamicFilter.IsAnyColorGroup());
                 Assert.Equal("Census Record", tree.Db.GetTemplateName(1));
+            }
+        }
+
+        [Fact]
+        public void SavesFromSeveralThreadsAtOnceAllSucceed()
+        {
+            using (var tree = new TestTree())
+            {
+                Parallel.For(0, 50, i => tree.Db.Save());
+                Assert.Equal("p. 40", tree.Reopen().Citations.Get(new SourceID(2)).Location);
             }
         }
 
