@@ -161,7 +161,7 @@ namespace FTM.UI.SourceModule
             WorkItem currentWorkItem = (WorkItem.Services.Get<IWorkItemActivationService>() as WorkItemActivationService).ActiveWorkItem;
             ControlledWorkItem<RateSourceController> workItem = WorkItem.WorkItems.AddNew<ControlledWorkItem<RateSourceController>>();
             var source = evidenceItem.Item3;
-            workItem.Controller.InitRateSourceView(evidenceData, evidenceItem.Item1.ToString(), evidenceItem.Item2, evidenceItem.Item2.Type.Label);
+            workItem.Controller.InitRateSourceView(evidenceData, evidenceItem.Item1.ToString(), evidenceItem.Item2, evidenceItem.Item2?.Type.Label);
 
             workItem.Run();
             currentWorkItem.Activate();
