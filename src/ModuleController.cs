@@ -54,7 +54,7 @@ namespace FTM.UI.SourceModule
         {
             _viewMenuItem = new ToolStripMenuItem(Properties.Resources.Sources_ViewMenuItemText);
             _viewMenuItem.Enabled = WorkItem.Commands[Commands.Sources_View].Status == CommandStatus.Enabled;
-            _viewMenuItem.ShortcutKeys = System.Windows.Forms.Keys.ShiftKey | System.Windows.Forms.Keys.LButton | System.Windows.Forms.Keys.MButton | Keys.Space | Keys.Control;
+            _viewMenuItem.ShortcutKeys = Keys.Control | Keys.D5;
             _viewMenuItem.ShortcutKeyDisplayString = GlobalStrings.CtrlPlus + "5";
             WorkItem.Commands[Commands.Sources_View].AddInvoker(_viewMenuItem, "Click");
 

@@ -189,7 +189,7 @@ namespace FTM.UI.SourceModule
 			{
 				var index = lstPeople.SelectedIndices[0];
 				// DOWN key
-				if (e.KeyValue == 40 && index < lstPeople.VirtualListSize - 1)
+				if (e.KeyCode == Keys.Down && index < lstPeople.VirtualListSize - 1)
 				{
 					lstPeople.Focus();
 					lstPeople.SelectItemByIndex(index + 1);
@@ -198,7 +198,7 @@ namespace FTM.UI.SourceModule
 					return;
 				}
 				// UP key
-				if (e.KeyValue == 38 && 0 < index)
+				if (e.KeyCode == Keys.Up && 0 < index)
 				{
 					lstPeople.Focus();
 					lstPeople.SelectItemByIndex(index - 1);

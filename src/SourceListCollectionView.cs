@@ -380,12 +380,12 @@ namespace FTM.UI.SourceModule
 
 			int index = this.lstSources.SelectedIndices[0];
 		    bool bProcessed = false;
-			if (e.KeyValue == 40 && index < this.lstSources.VirtualListSize -1)
+			if (e.KeyCode == Keys.Down && index < this.lstSources.VirtualListSize -1)
 			{ // down arrow
 				index++;
 				bProcessed = true;
 			}
-			else if (e.KeyValue == 38 && index > 0)
+			else if (e.KeyCode == Keys.Up && index > 0)
 			{ // up arrow
 				index--;
 				bProcessed = true;

@@ -315,7 +315,7 @@ namespace FTM.UI.SourceModule
             {
                 switch (keyData)
                 {
-                    case (Keys.LButton | Keys.Space | Keys.Shift | Keys.Control):
+                    case (Keys.Control | Keys.Shift | Keys.PageUp):
                         switch (_activeBottomView)
                         {
                             case ActiveBottomView.PeoplePlaces:
@@ -329,12 +329,12 @@ namespace FTM.UI.SourceModule
                                 break;
                         }
                         break;
-                    case (Keys.MButton | Keys.Space | Keys.Control):
+                    case (Keys.Control | Keys.Home):
 						if (_activeBottomView == ActiveBottomView.None)
                             return base.ProcessKeyMessage(ref msg);
                         return base.ProcessCmdKey(ref msg, keyData);
                 }
-                if (keyData == (Keys.RButton | Keys.Space | Keys.Control | Keys.Shift))
+                if (keyData == (Keys.Control | Keys.Shift | Keys.PageDown))
                 {
                     switch (_activeBottomView)
                     {

@@ -644,12 +644,12 @@ public partial class SourcesListView : UserControl, ISourcesListView
         {
             int index = lstSource.SelectedIndices[0];
             var moved = false;
-            if (e.KeyValue == 0x28 /*VK_DOWNARROW*/ && index < lstSource.VirtualListSize - 1)
+            if (e.KeyCode == Keys.Down && index < lstSource.VirtualListSize - 1)
             {
                 index++;
                 moved = true;
             }
-            else if (e.KeyValue == 0x26 /*VK_UPARROW*/ && 0 < index)
+            else if (e.KeyCode == Keys.Up && 0 < index)
             {
                 index--;
                 moved = true;
