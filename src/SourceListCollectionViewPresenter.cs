@@ -219,7 +219,7 @@ namespace FTM.UI.SourceModule
             _sourceFilterChangedCancel = new CancellationTokenSource();
             var token = _sourceFilterChangedCancel.Token;
 
-            Task filterChangedTask= Task.Factory.StartNew(() =>
+            Task.Factory.StartNew(() =>
             {
                 var bOldDisableCleanup = WeakEventManagerHelper.IsCleanupDisable;
                 WeakEventManagerHelper.DisableCleanup(true);
@@ -232,16 +232,15 @@ namespace FTM.UI.SourceModule
 
                     if (token.IsCancellationRequested)
                         return;
-                    CitationFormatInfo formater = (CitationFormatInfo) CitationFormatInfo.Default.Clone();
-                    CitationFormatInfo citationFormatInfo =  formater;
-                    citationFormatInfo.Options &= ~CitationFormatInfo.FormatOptions.UseBestFormatFromVariations;
-                    formater.DefaultFormat = isIncludeSourceTitle ? "FRN" : "SLE";
+                    CitationFormatInfo formatter = (CitationFormatInfo)CitationFormatInfo.Default.Clone();
+                    formatter.Options &= ~CitationFormatInfo.FormatOptions.UseBestFormatFromVariations;
+                    formatter.DefaultFormat = isIncludeSourceTitle ? "FRN" : "SLE";
 
-                    var dict = sourceList.ToDictionary(c => (int)c.ID, c => Utils.TruncateDisplayString(c.ToString(formater)));
+                    var dict = sourceList.ToDictionary(c => (int)c.ID, c => Utils.TruncateDisplayString(c.ToString(formatter)));
                     if (token.IsCancellationRequested)
                         return;
 
-                    IFtmCitationTextSortedList result = ((ISortedCitation)citationManager).CreatePreparedCitationSortedList(dict).Result;
+                    IFtmCitationTextSortedList result = citationManager.CreatePreparedCitationSortedList(dict).Result;
                     if (token.IsCancellationRequested)
                     {
                         result.Dispose();
@@ -342,7 +341,7 @@ namespace FTM.UI.SourceModule
 
         internal void CopySourceCitation(SourceID id)
         {
-            Utils.InstrumentationTracer.TraceEvent(TraceEventType.Information, 4, "Sources.CopyCitation", null);
+            Utils.InstrumentationTracer.TraceEvent(TraceEventType.Information, (int)Utils.InstrumentationEventType.UserAction, "Sources.CopyCitation", null);
 
             WorkItem.RootWorkItem.State["CopiedSourceID"] = id;
 

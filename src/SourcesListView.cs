@@ -354,7 +354,7 @@ public partial class SourcesListView : UserControl, ISourcesListView
     /// <param name="selectedOrder"> used instead of _currentSortIndex, as it may not yet be updated in a search case.</param>
     private void UpdateCaptionText(SourceListFilterType selectedOrder)
     {
-        if (STACKHISTORY == _currentStack || (int)selectedOrder == 0)
+        if (STACKHISTORY == _currentStack || selectedOrder == SourceListFilterType.All)
         {
             panelIndex.CaptionText = System.Text.RegularExpressions.Regex.Replace(panelIndex.CaptionText, ": [\\d]+", "");
         }
@@ -710,8 +710,8 @@ public partial class SourcesListView : UserControl, ISourcesListView
                 break;
         }
 
-        btnFindPrev.Enabled = (txtFind.Text.Length == 0 ? false : true);
-        btnFindNext.Enabled = (txtFind.Text.Length == 0 ? false : true);
+        btnFindPrev.Enabled = txtFind.Text.Length != 0;
+        btnFindNext.Enabled = txtFind.Text.Length != 0;
 
         this.SelectListItem(index);
 
@@ -951,7 +951,7 @@ public partial class SourcesListView : UserControl, ISourcesListView
         ((ToolStripButton)btnStack.Items[STACKGROUPS]).Click += new System.EventHandler(btnStackGroup_Click);
         ((ToolStripButton)btnStack.Items[STACKHISTORY]).Click += new System.EventHandler(btnStackHistory_Click);
 
-        ((ToolStripButton)btnStack.Items[0]).Checked = true;
+        ((ToolStripButton)btnStack.Items[STACKGROUPS]).Checked = true;
     }
 
     private void btnStackGroup_Click(object sender, EventArgs e)
@@ -993,8 +993,8 @@ public partial class SourcesListView : UserControl, ISourcesListView
         panelIndex.CaptionText = GlobalStrings.SourceGroups;
         cbxSort.Enabled = true;
         txtFind.Enabled = true;
-        btnFindPrev.Enabled = (txtFind.Text.Length == 0 ? false : true);
-        btnFindNext.Enabled = (txtFind.Text.Length == 0 ? false : true);
+        btnFindPrev.Enabled = txtFind.Text.Length != 0;
+        btnFindNext.Enabled = txtFind.Text.Length != 0;
         prevHistorySelected = this.lstSource.SelectedIndices != null && this.lstSource.SelectedIndices.Count > 0 ? this.lstSource.SelectedIndices[0] : 0;
         if (!refreshAfter)
         {

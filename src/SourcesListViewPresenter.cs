@@ -68,8 +68,7 @@ namespace FTM.UI.SourceModule
             {
                 SourceID citationID = ID.Get<SourceID>(this.WorkItem.RootWorkItem.State["SelectedCitation"]);
 
-                ICitation takeYourSelection = _dataManager.Citations.Get(citationID);
-                return takeYourSelection;
+                return _dataManager.Citations.Get(citationID);
             }
         }
 
@@ -768,7 +767,7 @@ namespace FTM.UI.SourceModule
                                 .Get<IWorkItemActivationService>(true))
                                 .ActiveWorkItem;
 
-                using (var historyKeeper = new VolatileState(c.State))
+                using (new VolatileState(c.State))
                 {
                     c.State["SelectedCitation"] = source;
                     c.Commands[AppCommands.EditSourceCitation].Status = CommandStatus.Enabled;
@@ -779,7 +778,7 @@ namespace FTM.UI.SourceModule
 
         internal void EditMasterSource(IMasterSource masterSource)
         {
-            using (var historyKeeper = new VolatileState(this.WorkItem.State))
+            using (new VolatileState(this.WorkItem.State))
             {
                 this.WorkItem.State["SelectedMasterSource"] = ID.Get<SourceID>(masterSource);
                 this.WorkItem.Commands[AppCommands.EditMasterSource].Execute();
@@ -791,7 +790,7 @@ namespace FTM.UI.SourceModule
             WorkItem c = (WorkItem.Services
                             .Get<IWorkItemActivationService>() as WorkItemActivationService)
                             .ActiveWorkItem;
-            using (var historyKeeper = new VolatileState(c.State))
+            using (new VolatileState(c.State))
             {
                 c.State["SelectedRepository"] = ID.Get<RepositoryID>(repository);
                 c.Commands[AppCommands.EditRepository].Execute();
@@ -818,7 +817,7 @@ namespace FTM.UI.SourceModule
             WorkItem c = (WorkItem.Services
                 .Get<IWorkItemActivationService>() as WorkItemActivationService)
                 .ActiveWorkItem;
-            using (var historyKeeper = new VolatileState(c.State))
+            using (new VolatileState(c.State))
             {
                 c.State["SelectedMasterSource"] = ID.Get<SourceID>(masterSource);
                 c.Commands["Sourcees_AddCitation"].Execute();

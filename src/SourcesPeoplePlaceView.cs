@@ -328,7 +328,7 @@ namespace FTM.UI.SourceModule
                         evidenceData.Footnote = citation.Item3.ToString();
                     }
 
-                    InstrumentationTracer.TraceEvent(TraceEventType.Information, 4, "Sources.RateCitation", null);
+                    InstrumentationTracer.TraceEvent(TraceEventType.Information, (int)InstrumentationEventType.UserAction, "Sources.RateCitation", null);
 
                     _presenter.RateDialog(ref evidenceData, citation);
 
@@ -482,7 +482,7 @@ namespace FTM.UI.SourceModule
         private void lstLinks_DrawSubItem(object sender, DrawListViewSubItemEventArgs e)
         {
             // see if the item is selected
-            bool isSelected = (ListViewItemStates) 0 !=
+            bool isSelected = 0 !=
                 (e.ItemState & ListViewItemStates.Selected) &&
                 e.Item.Selected;
 
@@ -496,7 +496,7 @@ namespace FTM.UI.SourceModule
             Color foreGround = ForeColor;
             if ((0 != (e.ItemState & ListViewItemStates.Focused)
                 ||
-                ((ListViewItemStates)0 == e.ItemState && lstLinks.Focused))
+                (0 == e.ItemState && lstLinks.Focused))
                 )
             {
                 if (0 == Settings.Default.ColorScheme)
