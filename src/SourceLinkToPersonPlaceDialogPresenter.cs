@@ -139,7 +139,7 @@ namespace FTM.UI.SourceModule
             return true;
         }
 
-        internal void RiseSourceLinksAdded(ICitation source)
+        internal void RaiseSourceLinksAdded(ICitation source)
         {
             SourceLinksAdded.Raise(this, new EventArgs<ICitation>(source));
         }

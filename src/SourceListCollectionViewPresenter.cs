@@ -91,23 +91,23 @@ namespace FTM.UI.SourceModule
 
         internal void AddSource()
         {
-            WorkItem dialogWorkItem = (WorkItem.Services.Get<IWorkItemActivationService>() as WorkItemActivationService).ActiveWorkItem;
+            WorkItem activeWorkItem = (WorkItem.Services.Get<IWorkItemActivationService>() as WorkItemActivationService).ActiveWorkItem;
 
-            using (new VolatileState(dialogWorkItem.State))
+            using (new VolatileState(activeWorkItem.State))
             {
-                dialogWorkItem.State["SelectedMasterSource"] = null;
-                dialogWorkItem.Commands["Sourcees_AddCitation"].Execute();
+                activeWorkItem.State["SelectedMasterSource"] = null;
+                activeWorkItem.Commands["Sourcees_AddCitation"].Execute();
             }
         }
 
         internal void EditSource(ICitation source)
         {
-            WorkItem dialogWorkItem = (WorkItem.Services.Get<IWorkItemActivationService>() as WorkItemActivationService).ActiveWorkItem;
+            WorkItem activeWorkItem = (WorkItem.Services.Get<IWorkItemActivationService>() as WorkItemActivationService).ActiveWorkItem;
 
-            using (new VolatileState(dialogWorkItem.State))
+            using (new VolatileState(activeWorkItem.State))
             {
-                dialogWorkItem.State["SelectedCitation"] = source;
-                dialogWorkItem.Commands["Sources_EditCitation"].Execute();
+                activeWorkItem.State["SelectedCitation"] = source;
+                activeWorkItem.Commands["Sources_EditCitation"].Execute();
             }
         }
 
@@ -132,7 +132,7 @@ namespace FTM.UI.SourceModule
         }
 
         [EventSubscription("SourceSelected", ThreadOption.UserInterface)]
-        public void OnSourceFilterSelected(object sender, EventArgs<ICitation> e)
+        public void OnSourceSelected(object sender, EventArgs<ICitation> e)
         {
             View.SelectSourceItem(e.Data);
         }
@@ -176,8 +176,8 @@ namespace FTM.UI.SourceModule
 
             bool isIncludeSourceTitle = e.Data.Item2;
             SourceListFilterType srcLstActiveFilter = e.Data.Item3;
-            ICitationContainer crit = e.Data.Item1;
-            var citationManager = crit == null ? _dataManager.Citations : crit.Citations;
+            ICitationContainer container = e.Data.Item1;
+            var citationManager = container == null ? _dataManager.Citations : container.Citations;
             LoadCitations(() =>
             {
                 if (citationManager as GeneralCitationManager != null)
@@ -196,7 +196,7 @@ namespace FTM.UI.SourceModule
         /// Lists the citations that the history list's filter accepts; none for no filter.
         /// </summary>
         [EventSubscription("SourceFilterSelected", ThreadOption.UserInterface)]
-        public void OnSourceFilterPredicateSelected(object sender, EventArgs<Tuple<Predicate<ICitation>, bool>> e)
+        public void OnSourceFilterSelected(object sender, EventArgs<Tuple<Predicate<ICitation>, bool>> e)
         {
             Predicate<ICitation> filter = e.Data.Item1;
             LoadCitations(() => filter == null ? new List<ICitation>() : _dataManager.Citations.FindAll(filter), (ISortedCitation)_dataManager.Citations, e.Data.Item2);
@@ -293,12 +293,12 @@ namespace FTM.UI.SourceModule
 
         internal void ShowFindSourcesDialog()
         {
-            var dialogWorkItem = (WorkItem.Services.Get<IWorkItemActivationService>() as WorkItemActivationService).ActiveWorkItem;
+            var activeWorkItem = (WorkItem.Services.Get<IWorkItemActivationService>() as WorkItemActivationService).ActiveWorkItem;
             var findSourcesDialogWorkItem = WorkItem.WorkItems.AddNew<ControlledWorkItem<Sources.Views.FindSourceDialogController>>();
             findSourcesDialogWorkItem.Controller.Source = null;
             findSourcesDialogWorkItem.Run();
 
-            dialogWorkItem.Activate();
+            activeWorkItem.Activate();
 
             if (findSourcesDialogWorkItem.Controller.Source != null)
             {

@@ -297,7 +297,7 @@ namespace FTM.UI.SourceModule
         {
         }
 
-        private void ArtifactDetailsBottomView_SizeChanged(object sender, EventArgs e)
+        private void SourcesBottomView_SizeChanged(object sender, EventArgs e)
         {
         }
 
@@ -462,7 +462,7 @@ namespace FTM.UI.SourceModule
             Controls.Add(tabMedia);
             resources.ApplyResources(this, "$this");
             Name = "SourcesBottomView";
-            SizeChanged += new EventHandler(ArtifactDetailsBottomView_SizeChanged);
+            SizeChanged += new EventHandler(SourcesBottomView_SizeChanged);
             ResumeLayout(false);
         }
         #endregion

@@ -493,17 +493,17 @@ public partial class SourcesListView : UserControl, ISourcesListView
                                 }
                             }
 
-                            var masterListView = new ListViewItem(masterSource.ToString()) { Tag = masterSource };
-                            masterListView.SubItems.Add(string.Empty);
+                            var masterSourceItem = new ListViewItem(masterSource.ToString()) { Tag = masterSource };
+                            masterSourceItem.SubItems.Add(string.Empty);
                             if (masterSource is ITemplatized templatizedSource && templatizedSource.TemplateId != 0)
                             {
-                                masterListView.ImageIndex = count == 0 ? 2 : 1;
+                                masterSourceItem.ImageIndex = count == 0 ? 2 : 1;
                             }
                             else
                             {
-                                masterListView.ImageIndex = count == 0 ? -1 : 0;
+                                masterSourceItem.ImageIndex = count == 0 ? -1 : 0;
                             }
-                            e.Item = masterListView;
+                            e.Item = masterSourceItem;
                        }
                     }
                     else

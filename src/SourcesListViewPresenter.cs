@@ -361,34 +361,34 @@ namespace FTM.UI.SourceModule
         }
 
         [EventSubscription(EventTopicNames.SourceLinkAdded, ThreadOption.UserInterface)]
-        public void HandleSourceLinkAdded(object sender, EventArgs<System.Collections.Generic.IList<Tuple<ICitationContainer, ICitation>>> pfae)
+        public void HandleSourceLinkAdded(object sender, EventArgs<System.Collections.Generic.IList<Tuple<ICitationContainer, ICitation>>> e)
         {
-            foreach (var e in pfae.Data)
+            foreach (var link in e.Data)
             {
-                this.LogHistoryItemChanges(e.Item2, GlobalStrings.History_SourceLinkAdded);
+                this.LogHistoryItemChanges(link.Item2, GlobalStrings.History_SourceLinkAdded);
 
                 // If this is a source citation, then we need to update the master source's citation counts
-                if (e.Item2 != null && e.Item2.Master != null)
+                if (link.Item2 != null && link.Item2.Master != null)
                 {
-                    var citationManager = e.Item2.Master as ICitationContainer;
+                    var citationManager = link.Item2.Master as ICitationContainer;
                     int count = citationManager.Citations.Count;
-                    MasterSourceCitationCounts[e.Item2.Master] = count;
+                    MasterSourceCitationCounts[link.Item2.Master] = count;
                 }
             }
             OnModified();
         }
 
         [EventSubscription(EventTopicNames.SourceLinkDeleted, ThreadOption.UserInterface)]
-        public void HandleSourceLinkDeleted(object sender, EventArgs<Tuple<ICitationContainer, ICitation>> pfae)
+        public void HandleSourceLinkDeleted(object sender, EventArgs<Tuple<ICitationContainer, ICitation>> e)
         {
             this.LogHistoryItemChanges(this.SelectedSource, GlobalStrings.History_SourceLinkDeleted);
 
             // If this is a source citation, then we need to update the master source's citation counts
-            if (pfae.Data.Item2 != null && pfae.Data.Item2.Master != null)
+            if (e.Data.Item2 != null && e.Data.Item2.Master != null)
             {
-                var citationManager = pfae.Data.Item2.Master as ICitationContainer;
+                var citationManager = e.Data.Item2.Master as ICitationContainer;
                 int count = citationManager.Citations.Count;
-                MasterSourceCitationCounts[pfae.Data.Item2.Master] = count;
+                MasterSourceCitationCounts[e.Data.Item2.Master] = count;
             }
             OnModified();
         }
@@ -676,7 +676,7 @@ namespace FTM.UI.SourceModule
                 case SourceListFilterType.LinkedPerson:
                     {
                         var person = _selectedObject as IPerson;
-                        GetSourceLinkedPerson(true).ContinueWith(pfat =>
+                        GetSourceLinkedPerson(true).ContinueWith(task =>
                             {
                                 if (this._personList == null)
                                 {
@@ -763,15 +763,15 @@ namespace FTM.UI.SourceModule
         {
             if (IsReadOnly() == false)
             {
-                WorkItem c = ((WorkItemActivationService)WorkItem.Services
+                WorkItem activeWorkItem = ((WorkItemActivationService)WorkItem.Services
                                 .Get<IWorkItemActivationService>(true))
                                 .ActiveWorkItem;
 
-                using (new VolatileState(c.State))
+                using (new VolatileState(activeWorkItem.State))
                 {
-                    c.State["SelectedCitation"] = source;
-                    c.Commands[AppCommands.EditSourceCitation].Status = CommandStatus.Enabled;
-                    c.Commands[AppCommands.EditSourceCitation].Execute();
+                    activeWorkItem.State["SelectedCitation"] = source;
+                    activeWorkItem.Commands[AppCommands.EditSourceCitation].Status = CommandStatus.Enabled;
+                    activeWorkItem.Commands[AppCommands.EditSourceCitation].Execute();
                 }
             }
         }
@@ -787,13 +787,13 @@ namespace FTM.UI.SourceModule
 
         internal void EditRepository(IRepository repository)
         {
-            WorkItem c = (WorkItem.Services
+            WorkItem activeWorkItem = (WorkItem.Services
                             .Get<IWorkItemActivationService>() as WorkItemActivationService)
                             .ActiveWorkItem;
-            using (new VolatileState(c.State))
+            using (new VolatileState(activeWorkItem.State))
             {
-                c.State["SelectedRepository"] = ID.Get<RepositoryID>(repository);
-                c.Commands[AppCommands.EditRepository].Execute();
+                activeWorkItem.State["SelectedRepository"] = ID.Get<RepositoryID>(repository);
+                activeWorkItem.Commands[AppCommands.EditRepository].Execute();
             }
         }
 
@@ -814,13 +814,13 @@ namespace FTM.UI.SourceModule
 
         internal void AddSourceCitation(IMasterSource masterSource)
         {
-            WorkItem c = (WorkItem.Services
+            WorkItem activeWorkItem = (WorkItem.Services
                 .Get<IWorkItemActivationService>() as WorkItemActivationService)
                 .ActiveWorkItem;
-            using (new VolatileState(c.State))
+            using (new VolatileState(activeWorkItem.State))
             {
-                c.State["SelectedMasterSource"] = ID.Get<SourceID>(masterSource);
-                c.Commands["Sourcees_AddCitation"].Execute();
+                activeWorkItem.State["SelectedMasterSource"] = ID.Get<SourceID>(masterSource);
+                activeWorkItem.Commands["Sourcees_AddCitation"].Execute();
             }
         }
 
@@ -887,8 +887,8 @@ namespace FTM.UI.SourceModule
                 char[] trimchars = { ' ', ',' };
 
                 string sFormat = "{0:d, p}";
-                string birthInfo = $"{selectedPerson.Name.ToString()}\n";
-                string baptismInfo = $"{string.Format(sFormat, selectedPerson.Birth).Trim(trimchars)}\n";
+                string nameInfo = $"{selectedPerson.Name.ToString()}\n";
+                string birthInfo = $"{string.Format(sFormat, selectedPerson.Birth).Trim(trimchars)}\n";
                 string marriageInfo = $"{string.Format(sFormat, selectedPerson.Marriage).Trim(trimchars)}\n";
                 if (selectedPerson.Spouse != null)
                 {
@@ -898,7 +898,7 @@ namespace FTM.UI.SourceModule
                 string deathInfo = $"{string.Format(sFormat, selectedPerson.Death).Trim(trimchars)}";
 
                 strToolTip = string.Format(GlobalStrings.PersonListToolTip,
-                                                   new object[] { birthInfo, string.Empty, baptismInfo,
+                                                   new object[] { nameInfo, string.Empty, birthInfo,
                                                            marriageInfo, deathInfo });
             }
             return strToolTip.ToToolTip();

@@ -64,7 +64,7 @@ namespace FTM.UI.SourceModule
         }
 
         [EventSubscription("SourceSelected", ThreadOption.UserInterface)]
-        public void OnMediaSelected(object sender, Shared.EventArgs<ICitation> e)
+        public void OnSourceSelected(object sender, Shared.EventArgs<ICitation> e)
         {
             if (e.Data != null)
             {

@@ -261,15 +261,15 @@ namespace FTM.UI.SourceModule
                                 if (ifactContainer is IRelationship)
                                 {
                                     IRelationship relationship = (IRelationship)ifactContainer;
-                                    IPerson id = relationship.Primary;
-                                    IPerson sd = relationship.Secondary;
-                                    if (id != null)
+                                    IPerson primary = relationship.Primary;
+                                    IPerson secondary = relationship.Secondary;
+                                    if (primary != null)
                                     {
-                                        evidenceList.Add(Tuple.Create(id, fact, citation));
+                                        evidenceList.Add(Tuple.Create(primary, fact, citation));
                                     }
-                                    if (sd != null)
+                                    if (secondary != null)
                                     {
-                                        evidenceList.Add(Tuple.Create(sd, fact, citation));
+                                        evidenceList.Add(Tuple.Create(secondary, fact, citation));
                                     }
                                 }
                             }
