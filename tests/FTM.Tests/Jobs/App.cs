@@ -88,9 +88,13 @@ namespace FTM.Tests.Jobs
         /// <summary>Selects a row of the groups list and waits for its citations.</summary>
         public void SelectGroup(int index, params int[] citationIds)
         {
-            Groups.SelectedIndices.Clear();
-            Groups.Items[index].Selected = true;
-            Groups.Items[index].Focused = true;
+            // A click on the row already selected changes nothing (and fires no selection change).
+            if (Groups.SelectedIndices.Count != 1 || Groups.SelectedIndices[0] != index)
+            {
+                Groups.SelectedIndices.Clear();
+                Groups.Items[index].Selected = true;
+                Groups.Items[index].Focused = true;
+            }
             WaitFor(() => CitationIds.OrderBy(i => i).SequenceEqual(citationIds), "the citations " + string.Join(", ", citationIds));
         }
 
